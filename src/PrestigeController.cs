@@ -18,11 +18,11 @@ public static class PrestigeController
 	}
 	
 	public static bool ShowPrestige() {
-		return ((PrestigeController.Level < PrestigeController.MaxLevel) && (PrestigeController.Level > 0 || GameData.biomesUnlocked[(int)GameData.Biome.Desert]));
+		return ((PrestigeController.Level < PrestigeController.MaxLevel) && (PrestigeController.Level > 0 || GameData.biomesUnlocked[(int)Struts.Biomes.Desert]));
 	}
 	
 	public static bool CanPrestige() {
-		return ((PrestigeController.Level < PrestigeController.MaxLevel) && GameData.biomesUnlocked[(int)GameData.Biome.Zebra]);
+		return ((PrestigeController.Level < PrestigeController.MaxLevel) && GameData.biomesUnlocked[(int)Struts.Biomes.Moon]);
 	}
 	
 	public static void ExecutePrestige() {

@@ -156,10 +156,10 @@ public class SocialEvent
 
 	public static void Share() {
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-			ResourceManager.PopupViewController.ShowPopup(new SharePopup(), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SharePopup(), force: false);
 		}
 		else {
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Error", "Unsupported platform\n\nCannot Share", true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Error", "Unsupported platform\n\nCannot Share", true), force: false);
 		}
 	}
 
@@ -167,20 +167,20 @@ public class SocialEvent
 		// if type is other (i.e. user did not open twitter from game or other share hook) 
 		// return as the player did not earn social media reward.
 		if (type == shareType.Other) {
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Social", "Thanks for sharing!", false), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Social", "Thanks for sharing!", false), force: false);
 			return;
 		}
 		
 		if(shareRewardAvailable ()) {
 			GameData.lastShareDayOfTheYear = UnbiasedTime.Instance.UtcNow().DayOfYear;
 			double reward = Math.Ceiling(GameData.currentSMChestCost * UnityEngine.Random.Range(.6f, 1.25f));
-			ResourceManager.PopupViewController.ShowPopup(new AdRewardPopup(false, reward, true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new AdRewardPopup(false, reward, true), force: false);
 		}
 		
 		// either a facebook or twitter share initiated from game
 		else {
 			String typeStr = type.ToString();
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup(typeStr + " Share", "Posted to " + typeStr + "!", false), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup(typeStr + " Share", "Posted to " + typeStr + "!", false), force: false);
 		}
 	}
 
@@ -330,7 +330,7 @@ public class SocialEvent
 				FBLoginCall();
 			}
 			else {
-				ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), popupLocked: false);
+				ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), force: false);
 			}
 		});
 	}
@@ -396,7 +396,7 @@ public class SocialEvent
 
 		}
 		catch (Exception) {
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), force: false);
 		}
 	}
 	
@@ -408,19 +408,19 @@ public class SocialEvent
 		}
 		else if(!FB.IsLoggedIn)
 		{
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), force: false);
 		}
 		else
 		{
 			FBLoginCalled = true;
-			ResourceManager.PopupViewController.ShowPopup(new FBPostPopup(), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new FBPostPopup(), force: false);
 			PFAuthController.FBLink(); // if log in called, try linking accounts
 		}
 	}
 	private static void FBFeedCallback(IShareResult result) {
 		if(!string.IsNullOrEmpty(result.Error))
 		{
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), force: false);
 		}
 		else if(!result.Cancelled) {		
 			shareCallBackSuccess(shareType.Facebook);
@@ -432,7 +432,7 @@ public class SocialEvent
 		
 		if(!string.IsNullOrEmpty(result.Error))
 		{
-			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), popupLocked: false);
+			ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Facebook Error", "Please try again", true), force: false);
 		}
 		else if(!result.Cancelled) {		
 			shareCallBackSuccess(shareType.Facebook);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Struts;
+using static Struts;
 
 public class TutorialController : MonoBehaviour {
 	private const float TUTORIAL_CHECK_INTERVAL = 1f;
@@ -63,7 +63,7 @@ public class TutorialController : MonoBehaviour {
 			if (GameData.biomeItems[0] > 0) {
 				GameData.DisableTutorial(TutorialType.Carrot);
 			}
-			else if ((GameData.picksPS > 6.0f) && (GameData.activeBlockInventory[(int)BlockIndex.IronOre] >= PPSBiomeItems.GetCost(BiomeItem.CarrotOnStick).cost) 
+			else if ((GameData.picksPS > 6.0f) && (GameData.activeBlockInventory[(int)BlockIndex.Wood] >= PPSBiomeItems.GetCost(BiomeItem.CarrotOnStick).cost) 
 					&& !tutorialLock) {
 				SetCrumb(TutorialType.Carrot);
 				ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.Tutorial);
@@ -88,7 +88,7 @@ public class TutorialController : MonoBehaviour {
 		}
 		
 		if (GameData.IsTutorialEnabled(TutorialType.Biome) && !CrumbShownStatus(TutorialType.Biome) && !tutorialLock) {
-			if (GameData.biomesUnlocked[(int)GameData.Biome.Hell]) {
+			if (GameData.biomesUnlocked[(int)Biomes.Desert]) {
 				GameData.DisableTutorial(TutorialType.Biome);
 			}
 			else if (GameData.activeBlockInventory[(int)BlockIndex.Coal] >= 1000 && !tutorialLock) {

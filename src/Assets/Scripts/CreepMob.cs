@@ -319,9 +319,9 @@ public class CreepMob : MobGUI {
 				ResourceManager.AudioManager.audioPlay(explosion,1);
 
 				if(GameData.currentBiome.biomeLocation == Struts.Biomes.Jungle){
-					GameObject critParticleEffect = Instantiate(Resources.Load("Prefabs/Abilities/CritParticleEffect") as GameObject) as GameObject;
+					GameObject critParticleEffect = GameObject.Instantiate(Resources.Load("Prefabs/Abilities/CritParticleEffect") as GameObject) as GameObject;
 					critParticleEffect.GetComponent<CritParticleEffectScript>().enabled = true;
-					Destroy(critParticleEffect, GameData.OcelotCritDuration);
+					GameObject.Destroy(critParticleEffect, GameData.OcelotCritDuration);
 
 					AppEventsLogger.LogMobKill(GameData.currentBiome.biomeLocation, "ocelot");
 				}else{

@@ -113,7 +113,7 @@ public class PickaxeScript : MonoBehaviour
     }
 
     public void FreezeGUI() {
-        mainGUI.ToggleGUIState(mainGUI.GUIState.PickaxeAndChest);
+        mainGUI.ToggleGUIState(mainGUI.GUIState.PickaxeAndChest, true);
         stopAccel = true;
         UpdateRotation(0, 0, 0);
     }
@@ -415,7 +415,7 @@ public class PickaxeScript : MonoBehaviour
         updateStopwatch.Reset();
         updateStopwatch.Start();
 
-        ResourceManager.BlockLevelManager.blockLevelHit(Damage.currentBlockDamage);
+        ResourceManager.BlockLevelManager.blockLevelHit(Damage.currentBlockDamage, false);
         GameData.truePick();
 
         //Move the pickaxes faster
@@ -514,7 +514,7 @@ public class PickaxeScript : MonoBehaviour
 
     public void SwitchSpinOut(Pickaxe pick)
     {
-        mainGUI.ToggleGUIState(mainGUI.GUIState.PickaxeAndChest);
+        mainGUI.ToggleGUIState(mainGUI.GUIState.PickaxeAndChest, true);
 
         if(pSystems.Length > 0)
         {

@@ -49,7 +49,10 @@ public static class ResourceManager {
 		PrestigeRunicMax,
 		RunicSFX,
 		CritActivate,
-		UpgradeAbility
+		UpgradeAbility,
+		WarningPopup,
+		PopupClose,
+		BuyClick
 	}
 	public enum Gems{
 		Cube = 0,
@@ -220,6 +223,9 @@ public static class ResourceManager {
 		audioClips.Add(AudioLabel.CheerfulPopup,Resources.Load("Audio/gui/cheerfulpopup")as AudioClip);
 		audioClips.Add(AudioLabel.FlyBy,Resources.Load("Audio/gui/flyby")as AudioClip);
 		audioClips.Add(AudioLabel.DetailPopup,Resources.Load("Audio/gui/detailpopup")as AudioClip);
+		audioClips.Add(AudioLabel.WarningPopup,Resources.Load("Audio/gui/warningpopup")as AudioClip);
+		audioClips.Add(AudioLabel.PopupClose,Resources.Load("Audio/gui/popupclose")as AudioClip);
+		audioClips.Add(AudioLabel.BuyClick,Resources.Load("Audio/gui/buyclick")as AudioClip);
 		audioClips.Add(AudioLabel.Tutorial,Resources.Load("Audio/gui/TutorialNotification")as AudioClip);
 		audioClips.Add(AudioLabel.IdlePPSIconIntro,Resources.Load("Audio/gui/OfflinePicksButtonFadeIn")as AudioClip);
 		audioClips.Add(AudioLabel.IdllPPSSpinUp,Resources.Load("Audio/gui/OfflineSpinUp")as AudioClip);

@@ -548,11 +548,11 @@ public static class GameData
 
         if (ACTIVE_SEASON == Struts.SpecialEvent.Harvest)
         {
-            recalculateDropChance(Struts.ItemType.SeasonalItem, (int)Struts.SeasonalItem.TreasureHunter, ref PUMPKIN_CHANCE_PUMPKINPPS, BASE_PUMPKIN_CHANCE_PUMPKINPPS);
+            recalculateDropChance(Struts.ItemType.SeasonalItem, (int)Struts.SeasonalItem.Pumpkin, ref PUMPKIN_CHANCE_PUMPKINPPS, BASE_PUMPKIN_CHANCE_PUMPKINPPS);
         }
         if (ACTIVE_SEASON == Struts.SpecialEvent.Winter)
         {
-            recalculateDropChance(Struts.ItemType.SeasonalItem, (int)Struts.SeasonalItem.WinterBox, ref SNOWFLAKE_CHANCE_SNOWFLAKEPPS, BASE_SNOWFLAKE_CHANCE_SNOWFLAKEPPS);
+            recalculateDropChance(Struts.ItemType.SeasonalItem, (int)Struts.SeasonalItem.Snowflake, ref SNOWFLAKE_CHANCE_SNOWFLAKEPPS, BASE_SNOWFLAKE_CHANCE_SNOWFLAKEPPS);
         }
 
         updateIdleHitDamage();
@@ -1966,7 +1966,7 @@ public static class GameData
 
     public static void HandleIdlePPSgain(DateTime lastSave)
     {
-        if (biomeItems[(int)Struts.BiomeItem.Hamster] < 1)
+        if (biomeItems[(int)Struts.BiomeItem.CarrotOnStick] < 1)
         {
             return;
         }

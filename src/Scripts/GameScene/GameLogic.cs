@@ -651,6 +651,6 @@ public class GameLogic : MonoBehaviour {
         if (string.IsNullOrEmpty(PlayFab.PlayFabSettings.TitleId))
             return;
 
-        PFAuthController.PlayFabAuth(forceLink: false);
+        PFAuthController.PlayFabAuth(forcedLogin: false);
     }
 }

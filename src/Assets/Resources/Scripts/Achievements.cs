@@ -7,7 +7,7 @@ using UnityEngine.SocialPlatforms;
 
 public static partial class Achievements
 {
-    public enum AcIds { TwentyFiveBlocks, OneHundredBlocks, OneThousandBlocks, TenThousandBlocks, HundredThousandBlocks, OneMillionBlocks, HundredPicks, OneThousandPicks, TenThousandPicks, HundredThousandPicks, OneMillionPicks, TenMillionPicks, HundredMillionPicks, OneBillionPicks, TenBillionPicks, BiomeUnlockDesert, BiomeUnlockSnow, BiomeUnlockCave, BiomeUnlockNether, TruePicks500, TruePicks1000, TruePicks10000, OneHundredLapis, OneHundredEndStone, PumpkinPickaxe, StonePickaxe, IronPickaxe, GoldPickaxe, DiamondPickaxe, EmeraldPickaxe, RubyPickaxe, GlassPickaxeBreak, FirePickaxe, AllCorePickaxes, AllClothArmor, AllLeatherArmor, AllChainArmor, AllIronArmor, AllGoldArmor, AllDiamondArmor, AllEmeraldArmor, AllRubyArmor, TNT, PPS100, PPS500, PPS1000, PPS2500, FirstChest, HundredChest, FirstCreeper, FiftyCreepers, OnFireFirstTime, HarvestEvent, WinterEvent, SpecialCandyWinter, CollectBothSpongeAndStarfish, BiomeUnlockMesa, BiomeUnlockJungle, BiomeUnlockOcean, BiomeUnlockMoon, FindCheese, CraftAsteroidKey, PrestigeFirstTime, PrestigeEighthTime, TNTOnBedrockBlock, DrillUse500Times, Get10000CritHitsPotion, MultiplyRunicBlockEnchant };
+    public enum AcIds { TwentyFiveBlocks, OneHundredBlocks, OneThousandBlocks, TenThousandBlocks, HundredThousandBlocks, OneMillionBlocks, HundredPicks, OneThousandPicks, TenThousandPicks, HundredThousandPicks, OneMillionPicks, TenMillionPicks, HundredMillionPicks, OneBillionPicks, TenBillionPicks, BiomeUnlockDesert, BiomeUnlockSnow, BiomeUnlockCave, BiomeUnlockNether, TruePicks500, TruePicks1000, TruePicks10000, OneHundredLapis, OneHundredEndStone, PumpkinPickaxe, StonePickaxe, IronPickaxe, GoldPickaxe, DiamondPickaxe, EmeraldPickaxe, RubyPickaxe, GlassPickaxeBreak, FirePickaxe, AllCorePickaxes, AllClothArmor, AllLeatherArmor, AllChainArmor, AllIronArmor, AllGoldArmor, AllDiamondArmor, AllEmeraldArmor, AllRubyArmor, TNT, PPS100, PPS500, PPS1000, PPS2500, FirstChest, HundredChest, FirstCreeper, FiftyCreepers, OnFireFirstTime, HarvestEvent, WinterEvent, SpecialCandyWinter, CollectBothSpongeAndStarfish, BiomeUnlockMesa, BiomeUnlockJungle, BiomeUnlockOcean, BiomeUnlockMoon, FindCheese, CraftAsteroidKey, PrestigeFirstTime, PrestigeEighthTime, TNTOnBedrockBlock, DrillUse500Times, Get10000CritHitsPotion, MultiplyRunicBlockEnchant, achievement_pickcrafter_novice_miner };
     public enum WorkerTask { SignIn, ViewAchievements, ViewLeaderboards,  getAchievement }
     public enum AchievementState { NotLoaded, Loaded, Error}
     public enum SpecialEvent { GlassPickBreak, OnFireFirst, Creeper, TNT, CandyPickaxeonCandyBlock, TNTAbilityOnBedrock, EnchantRunicBlock}
@@ -385,7 +385,7 @@ public static partial class Achievements
     }
     public static void SpongeAndStarfishCheck()
     {
-        if ( GameData.totalBlockInventory[(int)Struts.Blocks.Sponge] > 0 && GameData.biomeItems[(int)Struts.BiomeItem.Starfish] > 0)
+        if ( GameData.totalBlockInventory[(int)BlockIndex.Sponge] > 0 && GameData.biomeItems[(int)Struts.BiomeItem.Starfish] > 0)
         {
             GetAchievement(AcIds.CollectBothSpongeAndStarfish);
         }
@@ -658,16 +658,16 @@ public static partial class Achievements
 
 
 
-        if (GameData.totalBlockInventory[(int)Struts.Blocks.End_Stone] > RAREBLOCKMAX)
+        if (GameData.totalBlockInventory[(int)BlockIndex.EndStone] > RAREBLOCKMAX)
         {
             GetAchievement(AcIds.OneHundredEndStone);
         }
 
-        if (GameData.totalBlockInventory[(int)Struts.Blocks.Cheese] > 0)
+        if (GameData.totalBlockInventory[(int)BlockIndex.Cheese] > 0)
         {
             GetAchievement(AcIds.FindCheese);
         }
-        if (GameData.totalBlockInventory[(int)Struts.Blocks.Lapis] >= RAREBLOCKMAX)
+        if (GameData.totalBlockInventory[(int)BlockIndex.Lapis] >= RAREBLOCKMAX)
         {
             GetAchievement(AcIds.OneHundredLapis);
         }

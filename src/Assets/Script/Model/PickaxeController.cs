@@ -562,7 +562,7 @@ public static class PickaxeController
         {
             return _getVanityDamage(pick);
         }
-        return pLevels[pick].baseDamage * PrestigeController.GetPickaxeStrengthMultiplier(level);
+        return (float)(pLevels[pick].baseDamage * PrestigeController.GetPickaxeStrengthMultiplier(level));
     }
 
     private static float _getVanityDamage(Pickaxe pick)

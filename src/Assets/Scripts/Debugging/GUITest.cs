@@ -242,7 +242,7 @@ public class GUITest : MonoBehaviour {
 	}
 #region Debug Menu 
 	void UnlockBiome(Struts.Biomes b) {
-		if(b == Struts.Biomes.Forest) 
+		if(b == Struts.Biomes.Plain) 
 			return;
 		
 		GameData.biomesUnlocked[(int)b] = true;
@@ -365,7 +365,7 @@ public class GUITest : MonoBehaviour {
 	
 	IEnumerator cycleBreak() { 
 		while(blockBreakCycle) { 
-			ResourceManager.BlockLevelManager.blockLevelHit(-1);
+			ResourceManager.BlockLevelManager.blockLevelHit(-1, false);
 			yield return new WaitForSeconds(0.10f);
 		}
 	}

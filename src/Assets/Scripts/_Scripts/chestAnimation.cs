@@ -3,6 +3,7 @@ using System.Collections;
 using Ani;
 
 public class ChestAnimation : MonoBehaviour {
+    public const int NUM_OF_BLOCKS_IN_CHEST = 5;
     private Vector3 normalScale;
     private Struts.Chest_state nextState;
 

@@ -200,7 +200,7 @@ public class StatisticsScrollView : GUITouchScrollView
     t.Enabled = (GameData.totalBlocks>0) ? true : false ;
     Stats.Add( t );
 
-    if(GameData.ACTIVE_SEASON != Struts.ActiveSeason.NONE)
+    if(GameData.ACTIVE_SEASON != Struts.SpecialEvent.None)
     {
       StatLine t2 = new StatLine( "Curent Season: ");
       t2.update( Struts.GetEnumDescription(GameData.ACTIVE_SEASON) );

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Struts;
+using static Struts;
 using Fyber;
 
 public class PrestigePopup : PopupView {
@@ -657,7 +657,7 @@ public class PrestigePopup : PopupView {
     }
 
     private IEnumerator PrestigeConfirmAnimation() {
-        GameObject go = Instantiate(Resources.Load("Prefabs/Biomes/PrestigeEffect") as GameObject);
+        GameObject go = GameObject.Instantiate(Resources.Load("Prefabs/Biomes/PrestigeEffect") as GameObject);
         if (maxPingPongAni != null) {
             LeanTween.cancel(runicQuantityRect_hl, maxPingPongAni.uniqueId);
         }

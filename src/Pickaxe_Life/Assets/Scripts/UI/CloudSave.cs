@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using GooglePlayGames;
 
 public class CloudSave : MonoBehaviour
 {

@@ -115,7 +115,7 @@ public class GearInventoryScrollView : GUITouchScrollView {
                     }
                     unlocked = GameData.biomeItems[itemIndex] > 0;
                     level = GameData.biomeItems[itemIndex];
-                    if (itemIndex == (int)Struts.BiomeItem.ZoneThirteenToken && !unlocked) {
+                    if (itemIndex == (int)Struts.BiomeItem.AsteroidKey && !unlocked) {
                         hidden = true;
                     }
                     break;
@@ -349,7 +349,7 @@ public class GearInventoryScrollView : GUITouchScrollView {
 
         for (int i = 0; i < GameData.biomesUnlocked.Length; i++) {
             tmpGearList = new List<GearItem>();
-            List<int> biomeItems = PPSBiomeItems.GetIntIndexesForBiome((Struts.Biomes)i);
+            List<int> biomeItems = new List<int>(PPSBiomeItems.GetIntIndexesForBiome((Struts.Biomes)i));
             foreach (int t in biomeItems) {
                 tmpGearList.Add(new GearItem(Struts.ItemType.BiomeSpecific, t));
             }
@@ -460,7 +460,7 @@ public class GearInventoryScrollView : GUITouchScrollView {
         if (!GameData.biomesUnlocked[(int)Struts.Biomes.Desert]) { //Note: Grass View is never skipped
             skippedGroups.Add(GearGroup.BiomeDesert);
         }
-        if (!GameData.biomesUnlocked[(int)Struts.Biomes.Tundra]) {
+        if (!GameData.biomesUnlocked[(int)Struts.Biomes.Snow]) {
             skippedGroups.Add(GearGroup.BiomeTundra);
         }
         if (!GameData.biomesUnlocked[(int)Struts.Biomes.Cave]) {
