@@ -89,6 +89,9 @@ namespace Host
 			mainCamera.AddComponent<GrayScaleEffect>().enabled = false;
 
 			// the game's controllers and data holders
+			// their Starts ready the popup queue and the picks HUD before GameLogic's Start loads the save, which may use both
+			gui.AddComponent<GUI_pointsHUD>();
+			guiPopup.AddComponent<PopupViewController>();
 			coreLogic.AddComponent<GameLogic>().PLAYFAB_TITLE_ID = "PickCrafter";
 			coreLogic.AddComponent<TutorialController>();
 			coreLogic.AddComponent<CloudSave>();
@@ -104,13 +107,11 @@ namespace Host
 			particleStars.AddComponent<psGeneric>();
 
 			// GUI scripts; mainGUI last: its Awake is the first touch of ResourceManager
-			gui.AddComponent<GUI_pointsHUD>();
 			gui.AddComponent<onFireIndicatorGUI>();
 			gui.AddComponent<GUI_imagePulse>();
 			gui.AddComponent<BreadcrumbGUI>();
 			gui.AddComponent<InventoryPop>();
 			gui.AddComponent<FadeGUI>();
-			guiPopup.AddComponent<PopupViewController>();
 			guiCreep.AddComponent<MobController>();
 			AbilityGUIController abilityController = guiAbility.AddComponent<AbilityGUIController>();
 			gui.AddComponent<mainGUI>();
@@ -122,12 +123,16 @@ namespace Host
 				Wire(abilityButtons[i], "Controller", abilityController);
 			}
 			abilityController.AbilityButtons = abilityButtons;
+			// its serialised arrays come from the scene empty, not null, until its Start fills them
+			abilityController.buttonMaskEnabled = new bool[0];
+			abilityController.AniRingEnabled = new bool[0];
+			abilityController.ButtonTextures = new Texture2D[0];
 			Wire(runicSparkle.AddComponent<psSparkle>(), "ApplyToRunic", true);
 
-			// the Herobrine teaser sits in the scene switched off
+			// the Herobrine teaser sits in the scene switched off (nothing in the game switches it on), its fade speed set
 			GameObject herobrine = new GameObject("HerobrineTeaser");
 			herobrine.SetActive(false);
-			herobrine.AddComponent<HerobrineTeaser>();
+			Wire(herobrine.AddComponent<HerobrineTeaser>(), "fadeSpeed", 1f);
 
 			if (debug)
 			{

@@ -40,7 +40,7 @@ public class TutorialController : MonoBehaviour {
 			if (GameData.ppsEquipmentLevels[3] > 0) {
 				GameData.DisableTutorial(TutorialType.PPS);
 			}
-			else if ((GameData.activeBlockInventory[(int)BlockIndex.Coal] >= 10) && !tutorialLock) {
+			else if ((GameData.activeBlockInventory[(int)BlockIndex.Dirt] >= 10) && !tutorialLock) {
 				SetCrumb(TutorialType.PPS);
 				ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.Tutorial);
 				ResourceManager.mainGUI.ShowCrumbToMenu(mainGUI.GUIview.StoreGUI_1);
@@ -91,7 +91,7 @@ public class TutorialController : MonoBehaviour {
 			if (GameData.biomesUnlocked[(int)Biomes.Desert]) {
 				GameData.DisableTutorial(TutorialType.Biome);
 			}
-			else if (GameData.activeBlockInventory[(int)BlockIndex.Coal] >= 1000 && !tutorialLock) {
+			else if (GameData.activeBlockInventory[(int)BlockIndex.Dirt] >= 1000 && !tutorialLock) {
 				SetCrumb(TutorialType.Biome);
 				ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.Tutorial);
 				ResourceManager.mainGUI.ShowCrumbToMenu(mainGUI.GUIview.BiomeGUI);

@@ -1,4 +1,4 @@
-using System.IO;
+using System.Reflection;
 using Host;
 using UnityEngine;
 
@@ -12,7 +12,10 @@ public static class Game
 		if (built) return;
 		built = true;
 		EngineHost.Configure(720, 1280, HostRun.NewDataDir());
+		// the same rolls on every run, so the tests that share this game meet the same state
+		typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(1));
 		Scene.Build(false);
+		ResourceManager.rand = new System.Random(1);
 		EngineHost.Wait(3f);
 		EngineHost.Tap(360, 600); // dismisses the first-launch tutorial
 		EngineHost.Wait(1f);

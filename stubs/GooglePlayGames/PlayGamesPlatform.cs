@@ -1,5 +1,6 @@
-// Stand-in for Google Play Games for Unity (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): never signed in; sign-in answers false and every call ends with a failure status.
+// Stand-in for Google Play Games for Unity (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): never signed in; sign-in answers false a frame later and every call ends with a failure status.
 using System;
+using System.Collections;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -13,7 +14,30 @@ namespace GooglePlayGames
 		public void Authenticate(Action<bool> callback)
 		{
 			Debug.Log("PlayGames: sign-in failed (no Google Play services)");
-			callback?.Invoke(false);
+			PlayGamesHelperObject.RunOnGameThread(() => callback?.Invoke(false));
+		}
+	}
+
+	// As in the plugin, answers reach the game on a later frame, through its helper object.
+	public class PlayGamesHelperObject : MonoBehaviour
+	{
+		static PlayGamesHelperObject instance;
+
+		public static void RunOnGameThread(Action action)
+		{
+			if (instance == null)
+			{
+				GameObject go = new GameObject("PlayGames_QueueRunner");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<PlayGamesHelperObject>();
+			}
+			instance.StartCoroutine(AfterAFrame(action));
+		}
+
+		static IEnumerator AfterAFrame(Action action)
+		{
+			yield return null;
+			action();
 		}
 	}
 

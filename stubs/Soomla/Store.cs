@@ -1,7 +1,8 @@
-// Stand-in for the Soomla Store billing SDK (Soomla.Store): the market answers unpaid (a purchase starts, then ends cancelled) unless a test armed BillingStandIn.PayNextPurchase().
+// Stand-in for the Soomla Store billing SDK (Soomla.Store): the market answers unpaid (a purchase starts, then ends cancelled) unless a test armed BillingStandIn.PayNextPurchase(); prices in BillingStandIn.MarketLocale (US dollars), restores what BillingStandIn.Owned lists (nothing).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -100,8 +101,30 @@ namespace Soomla.Store
 			foreach (VirtualGood g in storeAssets.GetGoods()) Items[g.ItemId] = g;
 			foreach (VirtualCurrencyPack p in storeAssets.GetCurrencyPacks()) Items[p.ItemId] = p;
 			StoreEvents.OnSoomlaStoreInitialized();
+			RefreshMarketItemsDetails();
+			RestoreTransactions();
 			return true;
 		}
+
+		public static void RefreshMarketItemsDetails() => BillingStandIn.Later(() => {
+			RegionInfo region = new RegionInfo(BillingStandIn.MarketLocale.Name);
+			List<MarketItem> items = new List<MarketItem>();
+			foreach (PurchasableVirtualItem item in Items.Values)
+			{
+				if (!(item.PurchaseType is PurchaseWithMarket pwm)) continue;
+				pwm.MarketItem.MarketCurrencyCode = region.ISOCurrencySymbol;
+				pwm.MarketItem.MarketPriceAndCurrency = pwm.MarketItem.Price.ToString("C", BillingStandIn.MarketLocale);
+				items.Add(pwm.MarketItem);
+			}
+			StoreEvents.OnMarketItemsRefreshFinished(items);
+		});
+
+		public static void RestoreTransactions() => BillingStandIn.Later(() => {
+			StoreEvents.OnRestoreTransactionsStarted();
+			foreach (string itemId in BillingStandIn.Owned)
+				if (Items.TryGetValue(itemId, out PurchasableVirtualItem item)) StoreEvents.OnMarketPurchase(item, "", new Dictionary<string, string>());
+			StoreEvents.OnRestoreTransactionsFinished(true);
+		});
 	}
 
 	public static class StoreInventory
@@ -120,19 +143,34 @@ namespace Soomla.Store
 		static bool payNext;
 		static int orders;
 		internal static readonly Dictionary<string, string> IssuedReceipts = new Dictionary<string, string>();
+		public static CultureInfo MarketLocale = CultureInfo.GetCultureInfo("en-US");
+		public static readonly HashSet<string> Owned = new HashSet<string>();
 
 		public static void PayNextPurchase() => payNext = true;
 
-		internal static void Answer(PurchasableVirtualItem item)
+		static BillingStandIn Market()
 		{
 			if (market == null)
 			{
 				market = new GameObject("~SoomlaMarket");
 				DontDestroyOnLoad(market);
 			}
+			return market.GetComponent<BillingStandIn>() ?? market.AddComponent<BillingStandIn>();
+		}
+
+		internal static void Later(Action answer) => Market().StartCoroutine(AfterAFrame(answer));
+
+		static IEnumerator AfterAFrame(Action answer)
+		{
+			yield return null;
+			answer();
+		}
+
+		internal static void Answer(PurchasableVirtualItem item)
+		{
 			bool paid = payNext;
 			payNext = false;
-			(market.GetComponent<BillingStandIn>() ?? market.AddComponent<BillingStandIn>()).StartCoroutine(Close(item, paid));
+			Market().StartCoroutine(Close(item, paid));
 		}
 
 		static IEnumerator Close(PurchasableVirtualItem item, bool paid)

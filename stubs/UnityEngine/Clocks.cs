@@ -1,5 +1,5 @@
 // Stand-in for the device's clocks as the scripts use them (System.Diagnostics.Stopwatch, System.Timers.Timer): on a phone the
-// frames run in real time, so here they run on the engine's clock (the host's game time), and timers fire on the main thread between frames.
+// frames run in real time, so here they run on the engine's clock (EngineHost.Now: game time plus time away while paused), and timers fire on the main thread between frames.
 using System;
 using System.Collections.Generic;
 using System.Timers;
@@ -28,13 +28,14 @@ public class Timer
 	public bool AutoReset = true;
 	public event ElapsedEventHandler Elapsed;
 
-	public void Start() { if (!running.Contains(this)) { running.Add(this); due = Time.unscaledClock * 1000 + Interval; } }
+	static double NowMs => EngineHost.Now.Ticks / 10000.0;
+	public void Start() { if (!running.Contains(this)) { running.Add(this); due = NowMs + Interval; } }
 	public void Stop() => running.Remove(this);
 
 	internal static void Tick()
 	{
 		foreach (Timer t in running.ToArray())
-			while (running.Contains(t) && Time.unscaledClock * 1000 >= t.due)
+			while (running.Contains(t) && NowMs >= t.due)
 			{
 				t.due += t.Interval;
 				if (!t.AutoReset) t.Stop();

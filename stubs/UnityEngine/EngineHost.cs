@@ -19,7 +19,8 @@ namespace UnityEngine
 		}
 
 		public const float Step = 1f / 30f;
-		static readonly DateTime start = DateTime.UtcNow;
+		static DateTime start = DateTime.UtcNow;
+		static string clockFile;
 		static double awaySeconds;
 		static bool paused;
 		internal static List<DrawnItem> drawn = new List<DrawnItem>();
@@ -38,6 +39,10 @@ namespace UnityEngine
 			{
 				Application.dataPath = System.IO.Path.GetFullPath(dataPath);
 				System.IO.Directory.CreateDirectory(Application.dataPath);
+				// the device's clock ran on while the game was closed: it is never behind where the last run in this folder left it
+				clockFile = System.IO.Path.Combine(Application.dataPath, "device-clock");
+				if (System.IO.File.Exists(clockFile) && long.TryParse(System.IO.File.ReadAllText(clockFile), out long ticks) && ticks > start.Ticks)
+					start = new DateTime(ticks, DateTimeKind.Utc);
 			}
 		}
 
@@ -143,7 +148,11 @@ namespace UnityEngine
 			PlayerLoop.Broadcast("OnApplicationPause", pause);
 		}
 
-		public static void Quit() => PlayerLoop.Broadcast("OnApplicationQuit", null);
+		public static void Quit()
+		{
+			PlayerLoop.Broadcast("OnApplicationQuit", null);
+			if (clockFile != null) System.IO.File.WriteAllText(clockFile, Now.Ticks.ToString());
+		}
 	}
 
 	internal static class PlayerLoop

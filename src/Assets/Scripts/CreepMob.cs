@@ -324,6 +324,7 @@ public class CreepMob : MobGUI {
 					GameObject.Destroy(critParticleEffect, GameData.OcelotCritDuration);
 
 					AppEventsLogger.LogMobKill(GameData.currentBiome.biomeLocation, "ocelot");
+					mobComplete = true;
 				}else{
 					ResourceManager.ParticleSystemManager.OnCreepExplosion();
 

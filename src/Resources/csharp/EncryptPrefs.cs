@@ -1,9 +1,10 @@
-// The save file: a snapshot of GameData written as XML with a salted hash (pc-<filetime>.xml in GameData.StoragePath)
+// The save file: a snapshot of GameData written as XML with a salted hash of its fields (pc-<filetime>.xml in GameData.StoragePath)
 using UnityEngine;
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
@@ -124,8 +125,26 @@ public class EncryptPrefs
     public int[] ppsUnlocksLevels;
     public bool[] upgradeItemsUnlocked;
 
+    /// <summary>
+    /// For the XmlSerializer: what a save from an older version lacks stays blank (newParametersMigration fills the arrays)
+    /// </summary>
     public EncryptPrefs()
     {
+        biomesUnlocked = new bool[Enum.GetNames(typeof(Struts.Biomes)).Length];
+        activeBlockInventory = new int[Enum.GetNames(typeof(BlockIndex)).Length + 1];
+        totalBlockInventory = new int[Enum.GetNames(typeof(BlockIndex)).Length + 1];
+        pickAxesUnlocked = new bool[Enum.GetNames(typeof(Pickaxe)).Length];
+        pickaxeLevels = new int[Enum.GetNames(typeof(Pickaxe)).Length];
+        ppsEquipmentLevels = new int[Enum.GetNames(typeof(Struts.PPSEquipment)).Length];
+        ppsCompanionLevels = new int[Enum.GetNames(typeof(Struts.PPSCompanion)).Length];
+        seasonalItemLevels = new int[Enum.GetNames(typeof(Struts.SeasonalItem)).Length];
+        chestTreasures = new bool[Enum.GetNames(typeof(Struts.ChestTreasure)).Length];
+        seasonalTreasures = new bool[Enum.GetNames(typeof(Struts.SeasonalTreasure)).Length];
+        biomeItems = new int[Enum.GetNames(typeof(Struts.BiomeItem)).Length];
+        achievementsEarned = new bool[Enum.GetNames(typeof(Achievements.AcIds)).Length];
+        GachievementsEarned = new bool[Enum.GetNames(typeof(Achievements.AcIds)).Length];
+        tutorialStates = new bool[Enum.GetNames(typeof(Struts.TutorialType)).Length];
+        specialEventList = string.Empty;
     }
 
     /// <summary>
@@ -366,23 +385,25 @@ public class EncryptPrefs
     }
 
     /// <summary>
-    /// SHA-256 of the serialised save with the hash field blank, plus the salt
+    /// SHA-256 of every field but the hash (name=value, by name; fields at their blank value are left out, so a save
+    /// written before a field existed keeps its hash), plus the salt
     /// </summary>
     private static string ComputeHash(EncryptPrefs prefs)
     {
-        string stored = prefs.hash;
-        prefs.hash = string.Empty;
-        StringBuilder xml = new StringBuilder();
-        using (StringWriter sw = new StringWriter(xml, CultureInfo.InvariantCulture))
+        StringBuilder text = new StringBuilder();
+        foreach (FieldInfo field in typeof(EncryptPrefs).GetFields(BindingFlags.Public | BindingFlags.Instance).OrderBy(f => f.Name, StringComparer.Ordinal))
         {
-            serializer.Serialize(sw, prefs);
+            object value = field.GetValue(prefs);
+            if (field.Name != "hash" && !IsBlank(value))
+            {
+                text.Append(field.Name).Append('=').Append(Format(value)).Append(';');
+            }
         }
-        prefs.hash = stored;
 
         byte[] digest;
         using (SHA256 sha = SHA256.Create())
         {
-            digest = sha.ComputeHash(Encoding.UTF8.GetBytes(xml.ToString() + SALT));
+            digest = sha.ComputeHash(Encoding.UTF8.GetBytes(text.ToString() + SALT));
         }
         StringBuilder hex = new StringBuilder(digest.Length * 2);
         for (int i = 0; i < digest.Length; i++)
@@ -390,5 +411,27 @@ public class EncryptPrefs
             hex.Append(digest[i].ToString("x2"));
         }
         return hex.ToString();
+    }
+
+    private static bool IsBlank(object value)
+    {
+        if (value == null || value is string)
+        {
+            return string.IsNullOrEmpty((string)value);
+        }
+        if (value is Array)
+        {
+            return ((Array)value).Cast<object>().All(IsBlank);
+        }
+        return value.Equals(Activator.CreateInstance(value.GetType()));
+    }
+
+    private static string Format(object value)
+    {
+        if (value is Array)
+        {
+            return string.Join(",", ((Array)value).Cast<object>().Select(Format).ToArray());
+        }
+        return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 }

@@ -436,7 +436,7 @@ public class FlybyMob : MobGUI {
 		mobDestination = new Vector2 (randDestX, randDestY);
 
         //move mob
-        mobTween = LeanTween.move(mobRect, mobDestination, speed).setEase(LeanTweenType.easeOutQuad).setDelay(introSFXDelay);
+        mobTween = LeanTween.move(mobRect, mobDestination, speed).setEase(LeanTweenType.easeOutQuad).setDelay(introSFXDelay).setOnComplete(() => { mobComplete = true; });
 
         //reverse spin animation if needed
         if(spinTowardsDestination && usingSpin && randIntroX > 0.0f && SpinImgs != null)

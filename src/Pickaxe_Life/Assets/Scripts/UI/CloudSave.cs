@@ -320,6 +320,7 @@ public class CloudSave : MonoBehaviour
         if(!status)
         {
             ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Cloud Error", "Please login on Google Play", false));
+            FinishCloudOp();
             return;
         }
         uint maxNumShapesShown = 5;
