@@ -23,10 +23,7 @@ public class AbilityTests : IDisposable
 	// the shared scene on its main screen, with the ability at the given level (0: locked) and not in use or cooling down
 	static void Ready(Ability ability, int level = 1)
 	{
-		Game.Start();
-		GameData.CloudPopupReply = GameData.AchievementPopUpReply = true; // the questions a biome change and an achievement bring were answered
-		while (ResourceManager.PopupViewController.PopupActive()) { ResourceManager.PopupViewController.ClearCurrentPopup(); EngineHost.Wait(0.5f); }
-		ResourceManager.mainGUI.returnToDefaultGUI();
+		Game.Home();
 		while (ability.CurrentAbilityState == Ability.AbilityState.InUse || ability.CurrentAbilityState == Ability.AbilityState.OnCoolDown)
 		{
 			ability.Duration = 0;
@@ -159,6 +156,8 @@ public class AbilityTests : IDisposable
 	public void TheEnchantMultipliesTheDropsOfTheCurrentBlock()
 	{
 		Ready(PlayerController.EnchantSpell, 2);
+		Block current = GameData.currentBiome.currentBlock;
+		current.BlockCurrentHealth = current.BlockMaxHealth; // idle hits (3% at most each) break no enchanted block before the test does
 		EngineHost.Tap(HudX[1], HudY);
 		EngineHost.Wait(2f);
 		Assert.True(ResourceManager.BlockLevelManager.IsBlockEnchanted());

@@ -23,9 +23,7 @@ public class BiomeTests : IDisposable
 	// the shared scene on its main screen in the Plain, with only the given biomes unlocked beside it
 	static void MainScreen(params Struts.Biomes[] unlocked)
 	{
-		Game.Start();
-		GameData.CloudPopupReply = GameData.AchievementPopUpReply = true; // the questions a biome change and an achievement bring were answered
-		while (ResourceManager.PopupViewController.PopupActive()) { ResourceManager.PopupViewController.ClearCurrentPopup(); EngineHost.Wait(0.5f); }
+		Game.Home();
 		for (int i = 1; i < GameData.biomesUnlocked.Length; i++) GameData.biomesUnlocked[i] = unlocked.Contains((Struts.Biomes)i);
 		GameData.setActiveBiome(Struts.Biomes.Plain);
 		ResourceManager.mainGUI.returnToDefaultGUI();

@@ -25,12 +25,10 @@ public class ChestTests
 
 	static void OpenChestStore()
 	{
-		Game.Start();
-		GameData.isOnFire = false;
-		for (int i = 0; i < 5 && ResourceManager.PopupViewController.PopupActive(); i++) { ResourceManager.PopupViewController.ClearCurrentPopup(); EngineHost.Wait(0.5f); }
-		ResourceManager.mainGUI.returnToDefaultGUI();
-		EngineHost.Wait(1f);
+		Game.Home();
 		EngineHost.Tap(360, 1200); // Store
+		EngineHost.Wait(0.5f);
+		EngineHost.Tap(130, 307); // its Buy Gear tab, when another store tab was the last one open
 		EngineHost.Wait(0.5f);
 		EngineHost.Tap(436, 307); // Buy Chests tab
 		EngineHost.Wait(0.5f);

@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -19,5 +20,34 @@ public static class Game
 		EngineHost.Wait(3f);
 		EngineHost.Tap(360, 600); // dismisses the first-launch tutorial
 		EngineHost.Wait(1f);
+	}
+
+	// The main screen at rest, whatever the tests before left: no popup, mob, fire, breadcrumb or tutorial on the way,
+	// the questions the game asks by itself (achievements, cloud save) answered and no creeper roll, so none comes mid-test.
+	public static void Home()
+	{
+		Start();
+		EngineHost.Frame(); // a pickaxe swapped out just before is destroyed only at the end of a frame
+		GameData.AchievementPopUpReply = GameData.CloudPopupReply = true;
+		ResourceManager.gameLogic.UpdateCreepInterval(0);
+		ResourceManager.MobController.ClearMob();
+		for (int i = 0; i < 3600 && GameData.isOnFire; i++) EngineHost.Frame(); // the fire burns out
+		foreach (Struts.TutorialType t in Enum.GetValues<Struts.TutorialType>()) GameData.DisableTutorial(t);
+		foreach (BreadcrumbGUI.SpecialCrumbs c in Enum.GetValues<BreadcrumbGUI.SpecialCrumbs>()) ResourceManager.breadcrumbGUI.ClearSpecialCrumb(c);
+		// the crumbs laid and an ability tutorial waiting have no call to clear them
+		BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+		object crumbs = typeof(BreadcrumbGUI).GetField("bCrumbs", own).GetValue(ResourceManager.breadcrumbGUI);
+		crumbs.GetType().GetMethod("Clear").Invoke(crumbs, null);
+		typeof(TutorialController).GetField("showAbilityTutorial", own).SetValue(ResourceManager.TutorialController, false);
+		ResourceManager.TutorialController.ResetAllCrumbs();
+		ResourceManager.TutorialController.ReleaseTutorialLock();
+		for (int i = 0; i < 40 && ResourceManager.PopupViewController.PopupActive(); i++)
+		{
+			ResourceManager.PopupViewController.ClearCurrentPopup();
+			EngineHost.Wait(0.5f);
+		}
+		ResourceManager.mainGUI.returnToDefaultGUI();
+		EngineHost.Wait(0.5f);
+		for (int i = 0; i < 150 && !mainGUI.IsGUIinteractable(); i++) EngineHost.Wait(0.1f); // a pickaxe spinning in
 	}
 }

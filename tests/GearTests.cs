@@ -7,25 +7,13 @@ using Xunit;
 public class GearTests : IDisposable
 {
 	readonly bool[] biomesWere;
-	readonly bool achievementReplyWas;
 
-	// Each test starts calm: no popup, mob or fire, and none of chance on the way (no mob roll, the achievements
-	// question answered); its end gives back the biomes and the answer.
+	// Each test starts calm (Game.Home: no popup, mob, fire or mob roll on the way); its end gives back the biomes.
 	public GearTests()
 	{
-		Game.Start();
+		Game.Home();
 		biomesWere = (bool[])GameData.biomesUnlocked.Clone();
-		achievementReplyWas = GameData.AchievementPopUpReply;
-		GameData.AchievementPopUpReply = true;
-		ResourceManager.gameLogic.UpdateCreepInterval(0);
-		ResourceManager.MobController.ClearMob();
-		for (int i = 0; i < 120 && GameData.isOnFire; i++) EngineHost.Wait(1f);
 		Assert.False(GameData.isOnFire);
-		for (int i = 0; i < 10 && ResourceManager.PopupViewController.PopupActive(); i++)
-		{
-			ResourceManager.PopupViewController.ClearCurrentPopup();
-			EngineHost.Wait(1f);
-		}
 		ClearGear();
 	}
 
@@ -36,8 +24,6 @@ public class GearTests : IDisposable
 		EngineHost.Wait(3f);
 		Array.Copy(biomesWere, GameData.biomesUnlocked, biomesWere.Length);
 		ClearGear();
-		GameData.AchievementPopUpReply = achievementReplyWas;
-		ResourceManager.gameLogic.ResetCreepchance();
 	}
 
 	static EngineHost.DrawnItem Label(string text) => EngineHost.Drawn.FirstOrDefault(d => d.Kind == "label" && d.Text == text);
@@ -274,8 +260,6 @@ public class GearTests : IDisposable
 	[Fact]
 	public void ASeasonalTreasureIsSoldInItsSeasonAndAddsItsPercentToPPS()
 	{
-		GameData.biomeItems[(int)Struts.BiomeItem.ClayPot] = 1;
-		GameData.updatePPS();
 		GameData.activeBlockInventory[(int)BlockIndex.Pumpkin] = 25;
 		GameData.activeBlockInventory[(int)BlockIndex.Snow] = 8000;
 		OpenBuyGear();
@@ -286,9 +270,11 @@ public class GearTests : IDisposable
 		Assert.Null(ScrollTo("Snow Golem"));
 		var row = ScrollTo("Pumpkin Pie");
 		Assert.True(InRow(row, "+10% PPS") && InRow(row, "25"));
-		Tap(row);
+		Tap(row); // no gear yet: no idle hits mine a pumpkin meanwhile
 		Assert.True(GameData.seasonalTreasures[(int)Struts.SeasonalTreasure.PumpkinPie]);
 		Assert.Equal(0, GameData.activeBlockInventory[(int)BlockIndex.Pumpkin]);
+		GameData.biomeItems[(int)Struts.BiomeItem.ClayPot] = 1;
+		GameData.updatePPS();
 		Assert.Equal(22.0, GameData.picksPS, 9);
 		Assert.Null(ScrollTo("Pumpkin Pie"));
 	}

@@ -30,22 +30,23 @@ public class InventoryTests
 	// The main screen, once the last animation let go of the menus, with the menus' lists built afresh and the given pickaxes locked.
 	static void Home(params Pickaxe[] locked)
 	{
-		Game.Start();
-		GameData.isOnFire = false;
-		for (int i = 0; i < 40 && (ResourceManager.PopupViewController.PopupActive() || !mainGUI.IsGUIinteractable()); i++)
-		{
-			ResourceManager.PopupViewController.ClearCurrentPopup();
-			EngineHost.Wait(0.5f);
-		}
-		ResourceManager.MobController.ClearMob();
-		ResourceManager.mainGUI.returnToDefaultGUI();
-		EngineHost.Wait(0.5f);
+		Game.Home();
 		foreach (Pickaxe p in locked)
 		{
 			GameData.pickaxeLevels[(int)p] = 0;
 			GameData.pickaxesUnlocked[(int)p] = false;
 		}
 		ResourceManager.mainGUI.resetScrollViews();
+	}
+
+	// No gear: no idle hits break a block into the inventory while a test reads it.
+	static void NoGear()
+	{
+		Array.Clear(GameData.ppsEquipmentLevels);
+		Array.Clear(GameData.biomeItems);
+		Array.Clear(GameData.ppsCompanionLevels);
+		Array.Clear(GameData.seasonalItemLevels);
+		GameData.updatePPS();
 	}
 
 	static void Equip(Pickaxe pick)
@@ -91,6 +92,7 @@ public class InventoryTests
 	public void TheBlocksTabListsEachBlockHeldWithItsCountAndTheRunicBoxExplainsRunic()
 	{
 		Home();
+		NoGear();
 		Array.Clear(GameData.activeBlockInventory);
 		GameData.activeBlockInventory[(int)BlockIndex.Dirt] = 8;
 		GameData.addBlockToInventory(BlockIndex.SandstoneSide, 1234);
@@ -109,10 +111,9 @@ public class InventoryTests
 	public void WithNoBlocksTheBlocksTabSaysSo()
 	{
 		Home();
+		NoGear();
 		Array.Clear(GameData.activeBlockInventory);
-		StableDbg.Dump("noblocks0");
 		OpenInventoryTab(FirstTab);
-		StableDbg.Dump("noblocks");
 		Assert.True(Shows("You do not have any blocks!\n\nSwing your pickaxe to break\n\nsome blocks."));
 	}
 

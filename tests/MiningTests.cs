@@ -49,6 +49,7 @@ public class MiningTests
 			GameData.BlockDoublerLevel = 0;
 			ResourceManager.BlockLevelManager.DisenchantBlock();
 			EngineHost.Wait(0.5f);
+			ResourceManager.gameLogic.UpdateCreepInterval(0); // the new pickaxe put the creeper roll back: no mob over the block
 			FreshBlock(0);
 		}
 
@@ -73,7 +74,7 @@ public class MiningTests
 
 	static MainScreen Start(double roll = 0.5, Pickaxe pickaxe = Pickaxe.Wood)
 	{
-		Game.Start();
+		Game.Home();
 		return new MainScreen(roll, pickaxe);
 	}
 

@@ -16,14 +16,7 @@ public class MobTests
 
 	static void MainScreen(Struts.Biomes biome)
 	{
-		Game.Start();
-		ResourceManager.MobController.ClearMob();
-		while (ResourceManager.PopupViewController.PopupActive())
-		{
-			ResourceManager.PopupViewController.ClearCurrentPopup();
-			EngineHost.Wait(0.1f);
-		}
-		GameData.isOnFire = false;
+		Game.Home();
 		GameData.biomesUnlocked[(int)biome] = true;
 		GameData.setActiveBiome(biome);
 		PickaxeGO_Controller.setActivePickaxe(Pickaxe.Wood, false);
@@ -169,9 +162,11 @@ public class MobTests
 	public void AFlybyMobThatFliesOffEndsSoMoreMobsCome()
 	{
 		MainScreen(Struts.Biomes.Ocean);
+		ResourceManager.gameLogic.UpdateCreepInterval(0); // no roll brings the next mob while this one is watched
 		ResourceManager.MobController.ShowMob(new FlybyMob(FlybyMob.FlybyType.Starfish));
 		EngineHost.Wait(8f);
 		Assert.False(ResourceManager.MobController.MobIsActive());
+		ResourceManager.gameLogic.ResetCreepchance();
 	}
 
 	[Fact]

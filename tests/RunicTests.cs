@@ -20,10 +20,7 @@ public class RunicTests
 
 	static void OpenRunicStore()
 	{
-		Game.Start();
-		for (int i = 0; i < 5 && ResourceManager.PopupViewController.PopupActive(); i++) { ResourceManager.PopupViewController.ClearCurrentPopup(); EngineHost.Wait(0.5f); }
-		ResourceManager.mainGUI.returnToDefaultGUI();
-		EngineHost.Wait(1f);
+		Game.Home();
 		EngineHost.Tap(360, 1200); // Store
 		EngineHost.Wait(0.5f);
 		EngineHost.Tap(590, 328); // Buy Runic tab

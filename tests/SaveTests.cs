@@ -23,8 +23,7 @@ public class SaveTests
 	// The main screen with no popup up and no carrot (no idle gain), in the scene this process shares.
 	static void Home()
 	{
-		Game.Start();
-		ClearPopups();
+		Game.Home();
 		GameData.biomeItems[(int)Struts.BiomeItem.CarrotOnStick] = 0;
 		GameData.earnIdlePicks(0); // no reward left uncollected
 	}

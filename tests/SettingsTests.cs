@@ -24,14 +24,7 @@ public class SettingsTests
 	// The main screen with no popup, then the Social tab of the settings button's menu, or its Settings tab scrolled to the top.
 	static void OpenMenu(bool settingsTab)
 	{
-		Game.Start();
-		while (ResourceManager.PopupViewController.PopupActive())
-		{
-			ResourceManager.PopupViewController.ClearCurrentPopup();
-			EngineHost.Wait(0.1f);
-		}
-		ResourceManager.mainGUI.returnToDefaultGUI();
-		EngineHost.Wait(0.5f);
+		Game.Home();
 		EngineHost.Tap(673, 152); // opens the menu last seen: choose the tab
 		EngineHost.Wait(1f);
 		EngineHost.Tap(settingsTab ? 563 : 157, 307);

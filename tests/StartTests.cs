@@ -7,7 +7,7 @@ public class StartTests
 	[Fact]
 	public void TheSceneStartsAndATapOnTheBlockMines()
 	{
-		Game.Start();
+		Game.Home();
 		double before = GameData.totalPicks;
 		EngineHost.Tap(360, 600);
 		EngineHost.Wait(0.5f);

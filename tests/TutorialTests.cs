@@ -7,19 +7,7 @@ using Xunit;
 // The first-launch tutorial, tutorial checks and breadcrumbs, achievements, the version check and seasonal events.
 public class TutorialTests
 {
-	static void MainScreen()
-	{
-		Game.Start();
-		while (ResourceManager.PopupViewController.PopupActive())
-		{
-			ResourceManager.PopupViewController.ClearCurrentPopup();
-			EngineHost.Wait(0.1f);
-		}
-		ResourceManager.MobController.ClearMob();
-		ResourceManager.mainGUI.returnToDefaultGUI();
-		EngineHost.Wait(0.5f);
-		for (int i = 0; i < 150 && !mainGUI.IsGUIinteractable(); i++) EngineHost.Wait(0.1f); // a pickaxe spinning in
-	}
+	static void MainScreen() => Game.Home();
 
 	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
 
@@ -50,6 +38,7 @@ public class TutorialTests
 	public void TheBootsTutorialCrumbsToTheGearStoreAndBuyingTheBootsEndsIt()
 	{
 		MainScreen();
+		ResourceManager.mainGUI.resetScrollViews(); // the gear store's list opens at its top
 		ResourceManager.TutorialController.ReleaseTutorialLock();
 		GameData.tutorialStates[(int)Struts.TutorialType.PPS] = true;
 		GameData.ppsEquipmentLevels[(int)Struts.PPSEquipment.Boots] = 0;

@@ -21,23 +21,22 @@ public class Stopwatch
 public class Timer
 {
 	static readonly List<Timer> running = new List<Timer>();
-	double due;
+	DateTime due;
 
 	public Timer(double interval) { Interval = interval; }
 	public double Interval;
 	public bool AutoReset = true;
 	public event ElapsedEventHandler Elapsed;
 
-	static double NowMs => EngineHost.Now.Ticks / 10000.0;
-	public void Start() { if (!running.Contains(this)) { running.Add(this); due = NowMs + Interval; } }
+	public void Start() { if (!running.Contains(this)) { running.Add(this); due = EngineHost.Now.AddMilliseconds(Interval); } }
 	public void Stop() => running.Remove(this);
 
 	internal static void Tick()
 	{
 		foreach (Timer t in running.ToArray())
-			while (running.Contains(t) && NowMs >= t.due)
+			while (running.Contains(t) && EngineHost.Now >= t.due)
 			{
-				t.due += t.Interval;
+				t.due = t.due.AddMilliseconds(t.Interval);
 				if (!t.AutoReset) t.Stop();
 				t.Elapsed?.Invoke(t, new ElapsedEventArgs(EngineHost.Now));
 			}
