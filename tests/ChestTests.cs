@@ -3,26 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Issue 13: small and large chests, free picks, the info popup and On Fire; ChestDrops and the small chest's cost.
 public class ChestTests
 {
-	sealed class FixedRoll : System.Random
-	{
-		readonly double roll;
-		public FixedRoll(double r) { roll = r; }
-		public override double NextDouble() => roll;
-	}
-
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
-
-	static void TapText(string text)
-	{
-		Rect r = EngineHost.Drawn.Last(d => d.Text == text).Rect;
-		EngineHost.Tap(r.center.x, r.center.y);
-		EngineHost.Wait(0.5f);
-	}
-
 	static void OpenChestStore()
 	{
 		Game.Home();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -49,5 +50,22 @@ public static class Game
 		ResourceManager.mainGUI.returnToDefaultGUI();
 		EngineHost.Wait(0.5f);
 		for (int i = 0; i < 150 && !mainGUI.IsGUIinteractable(); i++) EngineHost.Wait(0.1f); // a pickaxe spinning in
+	}
+
+	public static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
+
+	public static void TapText(string text)
+	{
+		Rect r = EngineHost.Drawn.Last(d => d.Text == text).Rect;
+		EngineHost.Tap(r.center.x, r.center.y);
+		EngineHost.Wait(0.5f);
+	}
+
+	// A roll the test fixes, so the game's chances fall one way.
+	public sealed class FixedRoll : System.Random
+	{
+		readonly double value;
+		public FixedRoll(double value) { this.value = value; }
+		public override double NextDouble() => value;
 	}
 }

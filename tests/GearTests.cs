@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Buying gear and items in the store's Buy Gear tab, the gear collection (inventory Gear tab) and statistics.
 public class GearTests : IDisposable
@@ -27,8 +28,6 @@ public class GearTests : IDisposable
 	}
 
 	static EngineHost.DrawnItem Label(string text) => EngineHost.Drawn.FirstOrDefault(d => d.Kind == "label" && d.Text == text);
-
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
 
 	// No gear, items, treasures or season; prestige 0.
 	static void ClearGear()

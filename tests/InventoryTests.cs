@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Issue 11: the inventory's blocks and pickaxes tabs, equipping and upgrading pickaxes, the Buy Pickaxes store, swiping and scrolling.
 public class InventoryTests
@@ -11,14 +12,7 @@ public class InventoryTests
 	// circles of the pickaxes grid scrolled to the top, in PickaxeController.PickaxeRenderOrder (Wood, Clay, Pumpkin, Cactus, ...)
 	static readonly Vector2 ClayCircle = new Vector2(356, 670), PumpkinCircle = new Vector2(549, 670);
 
-	sealed class FixedRoll : System.Random
-	{
-		readonly double value;
-		public FixedRoll(double value) { this.value = value; }
-		public override double NextDouble() => value;
-	}
 
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
 	static bool HeaderShows(string text) => EngineHost.Drawn.Any(d => d.Text == text && d.Rect.y > 360 && d.Rect.y < 560);
 
 	static void Tap(Vector2 p, float wait = 0.5f)

@@ -3,18 +3,11 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Mining the block: taps, idle picks, On Fire, the true swing, pickaxe perks, the menu buttons and the back key.
 public class MiningTests
 {
-	// A roll the test fixes, so the game's chances fall one way.
-	sealed class FixedRoll : System.Random
-	{
-		readonly double value;
-		public FixedRoll(double value) { this.value = value; }
-		public override double NextDouble() => value;
-	}
-
 	// The main screen in the Plain biome with the given pickaxe, no gear, no picks, a fresh first block and every roll at `roll`; Dispose puts back what it changed.
 	sealed class MainScreen : IDisposable
 	{

@@ -2,18 +2,11 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Creepers, flyby mobs, the Jungle ocelot and the Herobrine teaser, through the scene the host builds.
 public class MobTests
 {
-	// A roll that always lands on the given value, so the creeper chance decides for certain.
-	sealed class FixedRoll : System.Random
-	{
-		readonly double value;
-		public FixedRoll(double value) { this.value = value; }
-		public override double NextDouble() => value;
-	}
-
 	static void MainScreen(Struts.Biomes biome)
 	{
 		Game.Home();

@@ -5,19 +5,11 @@ using System.Reflection;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Issue 16: the runic store, purchases through the billing stand-in and receipt validation, restores, RunicDust's tamper check.
 public class RunicTests
 {
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
-
-	static void TapText(string text)
-	{
-		Rect r = EngineHost.Drawn.Last(d => d.Text == text).Rect;
-		EngineHost.Tap(r.center.x, r.center.y);
-		EngineHost.Wait(0.5f);
-	}
-
 	static void OpenRunicStore()
 	{
 		Game.Home();

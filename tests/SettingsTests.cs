@@ -5,6 +5,7 @@ using Area730.Notifications;
 using PlayFab;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // Issue 18: settings, cloud save, redeem code, about and FAQ, social, rating and local notifications.
 public class SettingsTests
@@ -18,8 +19,6 @@ public class SettingsTests
 		EngineHost.Tap(d.Rect.x + d.Rect.width / 2, d.Rect.y + d.Rect.height / 2);
 		EngineHost.Wait(1f);
 	}
-
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
 
 	// The main screen with no popup, then the Social tab of the settings button's menu, or its Settings tab scrolled to the top.
 	static void OpenMenu(bool settingsTab)

@@ -3,13 +3,12 @@ using System.Linq;
 using PlayFab;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 // The first-launch tutorial, tutorial checks and breadcrumbs, achievements, the version check and seasonal events.
 public class TutorialTests
 {
 	static void MainScreen() => Game.Home();
-
-	static bool Shows(string text) => EngineHost.Drawn.Any(d => d.Text == text);
 
 	// away for over a minute: on coming back the game checks PlayFab's title data for a version and events
 	static void ComeBackAfterAMinute()
