@@ -12,7 +12,7 @@ namespace Host
 		{
 			string data = Path.Combine(Directory.GetCurrentDirectory(), "savedata");
 			int width = 720, height = 1280;
-			bool debug = false;
+			bool debug = false, teaser = false;
 			for (int i = 0; i < args.Length; i++)
 			{
 				switch (args[i])
@@ -23,11 +23,12 @@ namespace Host
 						width = int.Parse(wh[0]); height = int.Parse(wh[1]);
 						break;
 					case "--debug": debug = true; break;
-					default: Console.Error.WriteLine("usage: Host [--data DIR] [--size WxH] [--debug]"); return 2;
+					case "--teaser": teaser = true; break;
+					default: Console.Error.WriteLine("usage: Host [--data DIR] [--size WxH] [--debug] [--teaser]"); return 2;
 				}
 			}
 			EngineHost.Configure(width, height, data);
-			Scene.Build(debug);
+			Scene.Build(debug, teaser);
 			EngineHost.Wait(1f);
 			string line;
 			while ((line = Console.ReadLine()) != null)

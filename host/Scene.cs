@@ -8,7 +8,7 @@ namespace Host
 {
 	public static class Scene
 	{
-		public static void Build(bool debug)
+		public static void Build(bool debug, bool teaser = false)
 		{
 			// every object the scripts find by name exists (and is active) before any script touches ResourceManager,
 			// whose static constructor finds them once; adding a script runs its Awake
@@ -129,10 +129,14 @@ namespace Host
 			abilityController.ButtonTextures = new Texture2D[0];
 			Wire(runicSparkle.AddComponent<psSparkle>(), "ApplyToRunic", true);
 
-			// the Herobrine teaser sits in the scene switched off (nothing in the game switches it on), its fade speed set
+			// the Herobrine teaser sits in the scene switched off (nothing in the game switches it on) unless the start asks for it;
+			// the inspector gives it its fade speed and blank placeholder textures and sounds
 			GameObject herobrine = new GameObject("HerobrineTeaser");
-			herobrine.SetActive(false);
-			Wire(herobrine.AddComponent<HerobrineTeaser>(), "fadeSpeed", 1f);
+			herobrine.SetActive(teaser);
+			HerobrineTeaser herobrineTeaser = herobrine.AddComponent<HerobrineTeaser>();
+			Wire(herobrineTeaser, "fadeSpeed", 1f);
+			foreach (string texture in new[] { "HerobrineBlackTexture", "HerobrineRegularTexture" }) Wire(herobrineTeaser, texture, new Texture2D(1, 1));
+			foreach (string clip in new[] { "SFX_ParticleSystemEntrance", "SFX_HerobrineDramatic" }) Wire(herobrineTeaser, clip, new AudioClip());
 
 			if (debug)
 			{

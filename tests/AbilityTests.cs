@@ -210,10 +210,11 @@ public class AbilityTests : IDisposable
 		string data = HostRun.NewDataDir();
 		// debug menu: Ability Menu, Unlock Potion, Back, Hide Test; then the Potion on the HUD
 		HostRun first = HostRun.Start(data, "wait 3\ntap 600 1200\nwait 1\ntap 100 370\nwait 0.5\ntap 100 260\nwait 0.5\ntap 300 950\nwait 0.5\ntap 300 950\nwait 1\n" +
-			"tap 113 1054\nwait 25\nscreen\npause\nwait 100\nresume\nwait 1\nscreen\nquit\n", "--debug");
+			"tap 113 1054\nwait 25\nscreen\npause\nwait 100\nresume\nwait 1\nscreen\npause\nwait 30\nquit\n", "--debug");
 		Assert.Contains("label \"2:55\"", first.Screens[0]);
 		Assert.Contains("label \"1:14\"", first.Screens[1]);
+		// a quit from the background: the pause save stands, and the 30 s away count
 		HostRun second = HostRun.Start(data, "wait 1\nscreen\nquit\n");
-		Assert.Matches("label \"1:1[0-4]\"", second.Out);
+		Assert.Matches("label \"4[0-4]\"", second.Out);
 	}
 }

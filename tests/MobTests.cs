@@ -163,27 +163,15 @@ public class MobTests
 	}
 
 	[Fact]
-	public void TheHerobrineTeaserSwitchedOnDimsTheLightSlidesInAndATapDismissesIt()
+	public void TheHerobrineTeaserSwitchedOnAtTheStartSlidesInAndATapDismissesIt()
 	{
-		MainScreen(Struts.Biomes.Plain);
-		// the scene holds it switched off and nothing in the game switches it on: reach it as the scene's own list does
-		var objects = (System.Collections.Generic.List<GameObject>)typeof(EngineHost).Assembly.GetType("UnityEngine.PlayerLoop")
-			.GetField("objects", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-		GameObject teaser = objects.Single(o => o.name == "HerobrineTeaser");
-		Assert.False(teaser.activeSelf);
-		teaser.SetActive(true);
-		try
-		{
-			EngineHost.Wait(3f);
-			Assert.True(ResourceManager.MainLight.intensity <= 0.2f);
-			Func<Rect?> herobrine = () => EngineHost.Drawn.Where(d => d.Kind == "button" && d.Rect.width == Screen.width * 0.75f).Select(d => (Rect?)d.Rect).FirstOrDefault();
-			Assert.Null(herobrine());
-			EngineHost.Wait(16f);
-			Assert.Equal(Screen.height * 0.3f, herobrine().Value.y, 1);
-			EngineHost.Tap(240, 1200); // on Herobrine below the block's tap area (both draw at depth 6) and between the bottom buttons
-			EngineHost.Wait(1f);
-			Assert.Null(herobrine());
-		}
-		finally { teaser.SetActive(false); ResourceManager.MainLight.intensity = 1f; }
+		// the light dims, 15 s later he slides in; the first tap dismisses the first-launch tutorial, the second hits him
+		// below the block's tap area (both draw at depth 6) and between the bottom buttons
+		HostRun run = HostRun.Start(HostRun.NewDataDir(), "wait 20\nscreen\ntap 360 700\nwait 1\ntap 240 1200\nwait 1\nscreen\nquit\n", "--teaser");
+		const string herobrine = "button \"\" (90,384 540x1080)";
+		Assert.Contains(herobrine, run.Screens[0]);
+		Assert.DoesNotContain(herobrine, run.Screens[1]);
+		Assert.DoesNotContain("Exception", run.Err);
+		Assert.DoesNotContain(herobrine, HostRun.Start(HostRun.NewDataDir(), "wait 20\nscreen\nquit\n").Out);
 	}
 }

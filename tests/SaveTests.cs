@@ -206,6 +206,23 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void ARewardLeftWaitingIsOfferedAtTheNextStartAndCollected()
+	{
+		string data = HostRun.NewDataDir();
+		// debug menu: RandData, all gear; Buy Gear: the Carrot on a Stick; an hour away, back, and a quit with the reward still waiting
+		HostRun.Start(data, "wait 3\n" + DismissTutorial + "wait 1\ntap 100 262\nwait 0.5\ntap 100 493\nwait 0.5\ntap 299 377\nwait 0.5\n" + Back +
+			"tap 360 909\nwait 0.5\ntap 360 1200\nwait 1\ntap 130 300\nwait 1\ntap 590 440\nwait 1\nkey escape\nwait 1\npause\nwait 3600\nresume\nwait 3\nquit\n", "--debug");
+		EncryptPrefs before = LastSave(data);
+		Assert.True(before.pendingPicks > 0);
+
+		HostRun second = HostRun.Start(data, "wait 3\ntap 86 277\nwait 10\nquit\n");
+		Assert.DoesNotContain("Exception", second.Err);
+		EncryptPrefs after = LastSave(data);
+		Assert.Equal(0, after.pendingPicks);
+		Assert.True(after.currentPicks >= before.currentPicks + before.pendingPicks);
+	}
+
+	[Fact]
 	public void ShortTimeAwayIsAddedAtOnceAndOnlyWithTheCarrot()
 	{
 		Home();

@@ -150,7 +150,8 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
-			PlayerLoop.Broadcast("OnApplicationQuit", null);
+			// Android sends no quit to an app in the background: the pause save stands
+			if (!paused) PlayerLoop.Broadcast("OnApplicationQuit", null);
 			if (clockFile != null) System.IO.File.WriteAllText(clockFile, Now.Ticks.ToString());
 		}
 	}
@@ -320,7 +321,7 @@ namespace UnityEngine
 
 		static void RunGUI(Event guiEvent)
 		{
-			var gui = behaviours.Where(mb => Live(mb) && Find(mb.GetType(), "OnGUI") != null).ToList();
+			var gui = behaviours.Where(mb => Live(mb) && mb.started && Find(mb.GetType(), "OnGUI") != null).ToList();
 			if (guiEvent != null)
 			{
 				Event.current = guiEvent;
