@@ -210,12 +210,14 @@ public class SocialEvent
 		
 		// Encode Texture into PNG
 		byte[] screenshotBytes = tex.EncodeToPNG();
+		UnityEngine.Object.Destroy(tex);
 		
 		// Generate a new image path each time
 		string newImgPath = Application.temporaryCachePath + "/" + DateTime.UtcNow.ToFileTimeUtc().ToString() + ".png";
 		System.IO.File.WriteAllBytes(newImgPath, screenshotBytes);
 		
 		yield return new WaitForEndOfFrame();
+		System.IO.File.Delete(newImgPath);
 	}
 
 	private static string shareCaption() {

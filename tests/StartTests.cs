@@ -25,4 +25,22 @@ public class StartTests
 		Assert.Contains(picks, second.Out);
 		Assert.DoesNotContain("\"0 picks\"", picks);
 	}
+
+	// Each phone signs in to an account of its own, also where its network address can't be read (as here).
+	[Fact]
+	public void EachDeviceSignsInToAnAccountOfItsOwn()
+	{
+		Game.Start();
+		string own = SystemInfo.deviceUniqueIdentifier;
+		try
+		{
+			SystemInfo.deviceUniqueIdentifier = "another-phone";
+			PFAuthController.PlayFabAuth(true);
+			string other = GameData.playfabID;
+			SystemInfo.deviceUniqueIdentifier = own;
+			PFAuthController.PlayFabAuth(true);
+			Assert.NotEqual(other, GameData.playfabID);
+		}
+		finally { SystemInfo.deviceUniqueIdentifier = own; }
+	}
 }

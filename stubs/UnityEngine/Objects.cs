@@ -285,6 +285,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName) => PlayerLoop.Message(this, methodName, null) is IEnumerator e ? PlayerLoop.StartCoroutine(this, e) : null;
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) PlayerLoop.Stop(c); }
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) PlayerLoop.Stop(c); }
 	}
 
 	public class YieldInstruction { }

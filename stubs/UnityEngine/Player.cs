@@ -64,6 +64,8 @@ namespace UnityEngine
 		public static bool supportsGyroscope => false;
 		public static string operatingSystem => "Android OS 6.0.1 / API-23";
 		public static string deviceModel => "Stand-in Android device";
+		// this machine's name stands for the phone's own id; a test may set another device's
+		public static string deviceUniqueIdentifier = Environment.MachineName;
 	}
 
 	public static class QualitySettings

@@ -343,13 +343,13 @@ public class GameLogic : MonoBehaviour {
                 File.SetLastWriteTimeUtc(delayedLoadRecoveryFilePath, DateTime.UtcNow);
                 string recovNam = Path.Combine(GameData.StoragePath, "recovery-" + DateTime.UtcNow.ToFileTimeUtc().ToString() + ".xml");
                 File.Copy(delayedLoadRecoveryFilePath, recovNam); 
+                Load();
+                ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Recovery", "Save Data\nrecovery succeeded", false));
             }
             catch (Exception)
             {
                 ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Failure", "Recovery has failed.\nCorrupt Files.", true));
             }
-            Load();
-            ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Recovery", "Save Data\nrecovery succeeded", false));
             Handheld.StopActivityIndicator();
             AppEventsLogger.LogLoadRecovery();
         }
@@ -380,7 +380,7 @@ public class GameLogic : MonoBehaviour {
             // Load from Disk
             if (File.Exists(path) == true)
             {
-                FileStream fs = new FileStream(path, FileMode.Open);
+                using FileStream fs = new FileStream(path, FileMode.Open);
                 save = ser.Deserialize(fs) as EncryptPrefs;
                 fs.Close();
             }

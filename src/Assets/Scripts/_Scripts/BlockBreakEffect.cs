@@ -95,6 +95,11 @@ public class BlockBreakEffect : MonoBehaviour
                 enchantEffectFireball[i].material.SetTexture("_MainTex", EnchantLevelFireballTextures[PlayerController.EnchantSpell.Level - 1]);
             }
 
+            for (int i = 0; i < enchantEffectSparks.Count; i++)
+            {
+                enchantEffectSparks[i].material.SetTexture("_MainTex", EnchantLevelSparkTextures[PlayerController.EnchantSpell.Level - 1]);
+            }
+
             for(int i = 0; i < enchantEffects.Length; i++)
             {
                 enchantEffects[i].Play();

@@ -28,8 +28,9 @@ public class ChestPickaxe : MonoBehaviour {
 		double randomValue = ResourceManager.rand.NextDouble();
 		if (randomValue <= CHESTOPENCHANCE) 
 		{
-			chestAnimations.Play("ChestClose");
+			chestAnimations.Play("ChestOpen");
 			yield return new WaitForSeconds(5.0f);
+			chestAnimations.Play("ChestClose");
 		}
 	}
 }

@@ -54,6 +54,7 @@ public class cameraAnimation : MonoBehaviour {
 
 	public void EndQuake()
 	{
+		StopAllCoroutines();
 		StartCoroutine(endQuake(0f));
 	}
 
@@ -80,6 +81,6 @@ public class cameraAnimation : MonoBehaviour {
             yield return new WaitForEndOfFrame();
             t += Time.deltaTime / aTime;
         }
-        camTransform.rotation = new Quaternion(0, 0, 0, 0);
+        camTransform.rotation = Quaternion.identity;
     }
 }

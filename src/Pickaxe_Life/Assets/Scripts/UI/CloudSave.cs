@@ -212,6 +212,7 @@ public class CloudSave : MonoBehaviour
                                                 GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
                                                 GooglePlayGames.BasicApi.SavedGame.ConflictResolutionStrategy.UseLongestPlaytime,
                                                 OnSavedGameOpened);
+                        AppEventsLogger.LogCloudUpload();
                     }
                     else
                     {
@@ -221,6 +222,7 @@ public class CloudSave : MonoBehaviour
                         }
                     }
                     FinishCloudOp();
+                    UpdateStatus();
                 });
                 yield break;
             }
@@ -233,7 +235,6 @@ public class CloudSave : MonoBehaviour
             }
             FinishCloudOp();
             UpdateStatus();
-            AppEventsLogger.LogCloudUpload();
         }
         yield return null;
     }
@@ -266,7 +267,7 @@ public class CloudSave : MonoBehaviour
                 {
                     GameData.UserAchievementAuth = true;
 
-                    mIsSaving = true;
+                    mIsSaving = false;
                 }
                 ShowAndroidCloudSaveFiles(status);
             });
@@ -422,6 +423,12 @@ public class CloudSave : MonoBehaviour
                 byte[] saveData = EncryptPrefs.GetSaveFileInBytes();
                 if(saveData == null)
                 {
+                    mIsSaving = mIsCloudSaving = false;
+                    if(shouldNotifyCloudSaveError)
+                    {
+                        ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Cloud Upload Error", "Serialization failure\nPlease try again", true));
+                    }
+                    FinishCloudOp();
                     return;
                 }
 
@@ -454,6 +461,7 @@ public class CloudSave : MonoBehaviour
         }
         else
         {
+            mIsSaving = mIsCloudSaving = false;
             if(shouldNotifyCloudSaveError)
             {
                 ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Cloud Error", "Error Opening Game", true));
@@ -491,6 +499,7 @@ public class CloudSave : MonoBehaviour
         }
         else
         {
+            ResourceManager.PopupViewController.ShowPopup(new SimplePopup("Cloud Load Error", "Unable to read cloud save\nPlease try again", true));
         }
         FinishCloudOp();
     }
@@ -499,7 +508,7 @@ public class CloudSave : MonoBehaviour
     {
         mScreenImage = new Texture2D(Screen.width, (int)(Screen.height * 0.3f));
         mScreenImage.ReadPixels(
-            new Rect(0f, Screen.height - Screen.height * 0.3f, Screen.width, Screen.height),
+            new Rect(0f, Screen.height - Screen.height * 0.3f, Screen.width, Screen.height * 0.3f),
             0, 0);
         mScreenImage.Apply();
     }

@@ -35,5 +35,12 @@ public class AlienPickaxeEffectScript : MonoBehaviour
                 ResourceManager.rainEffects[i].enabled = true;
             }
         }
+        else
+        {
+            for (int i = 0; i < ResourceManager.rainEffects.Length; i++)
+            {
+                ResourceManager.rainEffects[i].enabled = false;
+            }
+        }
     }
 }

@@ -71,6 +71,9 @@ public static class PFAuthController {
         if (infiniteLoopProtector < 0) {
             authFollowUpQueue.Clear();
         }
+        if (authFollowUpQueue.Count == 0) {
+            infiniteLoopProtector = 15;
+        }
         
         if (authFollowUpQueue.Count > 0) {
             AuthFollowUp followUp = authFollowUpQueue.Dequeue();
@@ -112,7 +115,7 @@ public static class PFAuthController {
 	}
 	
 	static string GetBackupAndroidID() {
-	    string macAddress = "00000000000000000000000000000000";
+	    string macAddress = SystemInfo.deviceUniqueIdentifier;
 		try {
 			System.IO.StreamReader sr = new System.IO.StreamReader ("/sys/class/net/wlan0/address");
 			macAddress = sr.ReadLine ();
@@ -196,6 +199,7 @@ public static class PFAuthController {
     		    detailsWords += string.Format("{0} \n", dict.ToString());
     		}
 		}
+		AppEventsLogger.LogError("playfab_login_error_" + ((int)err.Error).ToString());
 	}
 	
 	/***** Access Tokens ******/

@@ -9,6 +9,10 @@ public class ParticleSystemManager : MonoBehaviour {
 	    OnBiomeChange();
 	}
 	
+	void OnDestroy() {
+	    GameData.BiomeChange -= OnBiomeChange;
+	}
+	
 	void OnBiomeChange() {
 	    Struts.Biomes biome = GameData.currentBiome.biomeLocation;
         switch(biome) {
