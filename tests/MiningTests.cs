@@ -269,6 +269,29 @@ public class MiningTests
 		}
 	}
 
+	static void Season(string code)
+	{
+		GameData.specialEventList = code == null ? string.Empty : code + ":" + DateTimeOffset.UtcNow.AddDays(30).ToUnixTimeSeconds();
+		GameData.ProcessVersionAndEvents();
+	}
+
+	[Fact]
+	public void TheWinterEventAchievementComesWithTheWinterItemsTreasuresAndCandyPickaxe()
+	{
+		using (Start())
+		try
+		{
+			Season("winter");
+			GameData.achievementsEarned[(int)Achievements.AcIds.WinterEvent] = false;
+			foreach (Struts.SeasonalItem item in Struts.SeasonWinter_Items) GameData.seasonalItemLevels[(int)item] = 1;
+			foreach (Struts.SeasonalTreasure treasure in Struts.SeasonWinter_Treasures) GameData.seasonalTreasures[(int)treasure] = true;
+			PickaxeController.UnlockPickaxe(Pickaxe.Candy);
+			GameData.updatePPS();
+			Assert.True(GameData.achievementsEarned[(int)Achievements.AcIds.WinterEvent]);
+		}
+		finally { Season(null); }
+	}
+
 	[Fact]
 	public void TapsFasterThanTheRateLimitCountOnce()
 	{

@@ -305,7 +305,7 @@ public static partial class Achievements
     {
         // achievement occurs as a milestone of opening chest
 
-        AcIds acid = (chestsOpened <= RAREBLOCKMAX) ? AcIds.FirstChest : AcIds.HundredChest;
+        AcIds acid = (chestsOpened < RAREBLOCKMAX) ? AcIds.FirstChest : AcIds.HundredChest;
         GetAchievement(acid);
 
     }
@@ -328,8 +328,8 @@ public static partial class Achievements
                 sUnlockAcId = AcIds.HarvestEvent;
                 break;
             case Struts.SpecialEvent.Winter:
-                sItems = Struts.SeasonHarvest_Items;
-                sTreasures = Struts.SeasonHarvest_Treasures;
+                sItems = Struts.SeasonWinter_Items;
+                sTreasures = Struts.SeasonWinter_Treasures;
                 sPicks = new List<Pickaxe> { Pickaxe.Candy };
                 sUnlockAcId = AcIds.WinterEvent;
                 break;
@@ -365,10 +365,10 @@ public static partial class Achievements
     }
     public static void EventAbilityUsage()
     {
-        if (GameData.AbilityDrillUsageCounter > 500)
+        if (GameData.AbilityDrillUsageCounter >= 500)
             GetAchievement(AcIds.DrillUse500Times);
 
-        if (GameData.AbilityPotionCritHitCounter > 10000f)
+        if (GameData.AbilityPotionCritHitCounter >= 10000f)
             GetAchievement(AcIds.Get10000CritHitsPotion);
     }
     public static void BiomeItemCheck()
@@ -504,13 +504,11 @@ public static partial class Achievements
         if (truePicks >= 10000d)
         {
             GetAchievement(AcIds.TruePicks10000);
-            return;
         }
 
         if (truePicks >= 1000d)
         {
             GetAchievement(AcIds.TruePicks1000);
-            return;
         }
         if (truePicks >= 500d)
         {
@@ -562,7 +560,7 @@ public static partial class Achievements
             }
         }
 
-        else if (ppsValue >= 1000d)
+        if (ppsValue >= 1000d)
         {
             if (!IsAchievementEarned(AcIds.PPS1000))
             {
@@ -570,7 +568,7 @@ public static partial class Achievements
             }
         }
 
-        else if (ppsValue >= 500)
+        if (ppsValue >= 500)
         {
             if (!IsAchievementEarned(AcIds.PPS500))
             {
@@ -578,7 +576,7 @@ public static partial class Achievements
             }
         }
 
-        else if (ppsValue >= 100)
+        if (ppsValue >= 100)
         {
             if (!IsAchievementEarned(AcIds.PPS100))
             {
@@ -658,7 +656,7 @@ public static partial class Achievements
 
 
 
-        if (GameData.totalBlockInventory[(int)BlockIndex.EndStone] > RAREBLOCKMAX)
+        if (GameData.totalBlockInventory[(int)BlockIndex.EndStone] >= RAREBLOCKMAX)
         {
             GetAchievement(AcIds.OneHundredEndStone);
         }
