@@ -267,6 +267,17 @@ public class MiningTests
 			TapAndSettle();
 			Assert.Equal(drops + 2, GameData.activeBlockInventory[(int)Block.CurrentBlockToRealBlock(block.BlockType)]);
 		}
+		using (Start(0.0005, Pickaxe.Pumpkin))
+		try
+		{
+			Season("harvest");
+			GameData.seasonalItemLevels[(int)Struts.SeasonalItem.Pumpkin] = 1; // a low level one already owned
+			GameData.updatePPS();
+			FreshBlock(0, 1f);
+			TapAndSettle();
+			Assert.Equal(2, GameData.seasonalItemLevels[(int)Struts.SeasonalItem.Pumpkin]);
+		}
+		finally { Season(null); }
 	}
 
 	static void Season(string code)

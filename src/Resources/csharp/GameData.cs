@@ -599,7 +599,7 @@ public static class GameData
 
             if (GLOBAL_CHANCE > BASE_CHANCE)
             {
-                GLOBAL_CHANCE = 0;
+                GLOBAL_CHANCE = BASE_CHANCE;
             }
             if (GLOBAL_CHANCE < 0)
             {
