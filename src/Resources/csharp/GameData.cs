@@ -949,7 +949,7 @@ public static class GameData
             tempList.Add(blk);
         }
         
-        var tBlock = tempList[UnityEngine.Random.Range(0, tempList.Count-1)];
+        var tBlock = tempList[UnityEngine.Random.Range(0, tempList.Count)];
 
         //Decide the cost
         var price = 800;
