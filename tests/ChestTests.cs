@@ -209,6 +209,29 @@ public class ChestTests
 		finally { GameData.biomesUnlocked = biomes; }
 	}
 
+	[Fact]
+	public void CommonBlocksOfTheLowerBandComeFromTheNextLowerBiomeToo()
+	{
+		Game.Start();
+		bool[] biomes = GameData.biomesUnlocked;
+		System.Random rand = ResourceManager.rand;
+		GameData.biomesUnlocked = new bool[biomes.Length];
+		for (int i = 0; i <= (int)Struts.Biomes.Cave; i++) GameData.biomesUnlocked[i] = true;
+		ResourceManager.rand = new FixedRoll(0.7); // every common roll in the lower band, no extras
+		try
+		{
+			bool next = false;
+			for (int n = 0; n < 50 && !next; n++)
+				next = new ChestDrops(Struts.ChestSize.small).generatedBlocks.Any(b => Inventory.BiomeIndexForBlock(b) == (int)Struts.Biomes.Snow);
+			Assert.True(next);
+		}
+		finally
+		{
+			ResourceManager.rand = rand;
+			GameData.biomesUnlocked = biomes;
+		}
+	}
+
 	[Theory]
 	[InlineData(Struts.ChestSize.small, 0.005, true, true, true)]
 	[InlineData(Struts.ChestSize.small, 0.0051, true, true, false)]
@@ -238,6 +261,34 @@ public class ChestTests
 			ResourceManager.rand = rand;
 			GameData.biomesUnlocked = biomes;
 			GameData.chestTreasures = treasures;
+		}
+	}
+
+	[Fact]
+	public void EarlyOnTheSmallChestCostsMoreWithEachChestOpened()
+	{
+		Game.Start();
+		int[] equipment = (int[])GameData.ppsEquipmentLevels.Clone(), companions = (int[])GameData.ppsCompanionLevels.Clone();
+		var chestsOpened = typeof(GameData).GetProperty("chestsOpened");
+		int chests = GameData.chestsOpened;
+		try
+		{
+			Array.Clear(GameData.ppsEquipmentLevels);
+			Array.Clear(GameData.ppsCompanionLevels);
+			GameData.ppsEquipmentLevels[(int)Struts.PPSEquipment.Chestpiece] = 1;
+			GameData.updatePPS();
+			chestsOpened.SetValue(null, 10);
+			GameData.updatePriceSmallChest();
+			Assert.InRange(GameData.picksPS, 1, 60);
+			Assert.InRange(GameData.currentSMChestCost, GameData.SMCHEST_COST_BASE_RATE * GameData.picksPS * 10 / 15 * .95, GameData.SMCHEST_COST_BASE_RATE * GameData.picksPS * 10 / 15 * 1.05);
+		}
+		finally
+		{
+			chestsOpened.SetValue(null, chests);
+			equipment.CopyTo(GameData.ppsEquipmentLevels, 0);
+			companions.CopyTo(GameData.ppsCompanionLevels, 0);
+			GameData.updatePPS();
+			GameData.updatePriceSmallChest();
 		}
 	}
 

@@ -139,7 +139,7 @@ public class ChestDrops {
                 }
             }
 
-            if (this.RollFor(chance)) {
+            if (!this.RollFor(chance)) {
                 foreach (Struts.ChestTreasure chestTreasure in Struts.ChestTreasureRares) {
                     if (chestTreasuresList.Contains((Int32)chestTreasure)) {
                         chestTreasuresList.Remove((Int32)chestTreasure);
@@ -326,7 +326,7 @@ public class ChestDrops {
 
     private BlockIndex GenCommonBlock() {
         Int32 aBiome;
-        //Chance: 55% this, 35% next lower, 10% next higher
+        //Chance: 55% this, 35% next lower or below, 10% next higher
         Double chanceIncrement = 0.55;
         Double chanceDecrement = 0.9;
         Double rand = ResourceManager.rand.NextDouble();
@@ -337,7 +337,7 @@ public class ChestDrops {
             if (GameData.TopBiomeIndex() < 2) {
                 aBiome = 0;
             } else {
-                aBiome = UnityEngine.Random.Range(0, (GameData.TopBiomeIndex() - 1));
+                aBiome = UnityEngine.Random.Range(0, GameData.TopBiomeIndex());
             }
         } else {
             aBiome = GameData.TopBiomeIndex() + 1;

@@ -1074,7 +1074,7 @@ public static class GameData
             {
                 // Final set of determination for cost to commence.
                 float a = (float)(picksPS / 100.0);
-                float b = chestsOpened / 15;
+                float b = chestsOpened / 15f;
                 priceLocal = (SMCHEST_COST_BASE_RATE * picksPS) * Mathf.Max(b, a);
                 double t = (500 * (chestsOpened + 1));
                 priceLocal = priceLocal < t ? t : priceLocal;
