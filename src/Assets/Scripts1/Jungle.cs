@@ -44,7 +44,7 @@ public class Jungle : Biome
         float logLeavesHealth = 500 * (float)PrestigeController.GetBlockHealthMultiplier();
         float runicHealth = 9000 * (float)PrestigeController.GetBlockHealthMultiplier();
 
-        float[,] blockHealthChanceRatio = { { logLeavesHealth, 23.975f }, { dirtTreeGrassHealth, 30 }, { dirtTreeGrassHealth, 20 }, { logLeavesHealth, 15 }, { dirtTreeGrassHealth, 10 }, { logLeavesHealth, 1 }, { runicHealth, 0.025f } };
+        float[,] blockHealthChanceRatio = { { dirtTreeGrassHealth, 23.975f }, { dirtTreeGrassHealth, 30 }, { dirtTreeGrassHealth, 20 }, { logLeavesHealth, 15 }, { dirtTreeGrassHealth, 10 }, { logLeavesHealth, 1 }, { runicHealth, 0.025f } };
         CalculateBlockHealthRarity(blockHealthChanceRatio);
         biomeIdleMaxHit = BlockHealthRarityRatio * Biome.IdleDamagePercentCap;
         CurrentPPSThresholdMax = (MaxGearWeaponPPSValue[Struts.Biomes.Jungle] * 2 + PrestigeController.Level * Biome.MaxPPSValuePerPrestige);

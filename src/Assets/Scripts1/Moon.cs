@@ -45,7 +45,7 @@ public class Moon : Biome
         float superDefaultBlockHealth = 600 * (float)PrestigeController.GetBlockHealthMultiplier();
         float runicHealth = 108000 * (float)PrestigeController.GetBlockHealthMultiplier();
 
-        float[,] blockHealthChanceRatio = { { defaultBlockHealth, 33.974f }, { aluminumHealth, 30 }, { defaultBlockHealth, 10 }, { defaultBlockHealth, 20 }, { superDefaultBlockHealth, 1 }, { superDefaultBlockHealth, 0.001f }, { superDefaultBlockHealth, 5 }, { runicHealth, 0.025f } };
+        float[,] blockHealthChanceRatio = { { defaultBlockHealth, 33.974f }, { aluminumHealth, 30 }, { defaultBlockHealth, 10 }, { defaultBlockHealth, 20 }, { defaultBlockHealth, 1 }, { defaultBlockHealth, 0.001f }, { superDefaultBlockHealth, 5 }, { runicHealth, 0.025f } };
         CalculateBlockHealthRarity(blockHealthChanceRatio);
         biomeIdleMaxHit = BlockHealthRarityRatio * Biome.IdleDamagePercentCap;
         CurrentPPSThresholdMax = (MaxGearWeaponPPSValue[Struts.Biomes.Moon] * 2 + PrestigeController.Level * Biome.MaxPPSValuePerPrestige);

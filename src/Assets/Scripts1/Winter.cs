@@ -46,7 +46,7 @@ public class Winter : Biome
         float stoneHealth = 150 * (float)PrestigeController.GetBlockHealthMultiplier();
         float runicHealth = 3000 * (float)PrestigeController.GetBlockHealthMultiplier();
 
-        float[,] blockHealthChanceRatio = { { snowDirtHealth, 30 }, { snowDirtHealth, 20 }, { iceHealth, 20 }, { birchWoodHealth, 15 }, { stoneHealth, 9 }, { iceHealth, 2 }, { runicHealth, 0.01f } };
+        float[,] blockHealthChanceRatio = { { snowDirtHealth, 29.98f }, { snowDirtHealth, 20 }, { snowDirtHealth, 9 }, { iceHealth, 20 }, { birchWoodHealth, 15 }, { stoneHealth, 9 }, { iceHealth, 2 }, { runicHealth, 0.02f } };
         CalculateBlockHealthRarity(blockHealthChanceRatio);
         biomeIdleMaxHit = BlockHealthRarityRatio * Biome.IdleDamagePercentCap;
         CurrentPPSThresholdMax = (MaxGearWeaponPPSValue[Struts.Biomes.Snow] * 2 + PrestigeController.Level * Biome.MaxPPSValuePerPrestige);
