@@ -496,12 +496,12 @@ public static class PPSGear
 
             for (int i = tierPrefix.Length-1; i <= 24; i++)
             {
-                tTierPrefix[i] = "Tier " + (i + 1).ToString();
+                tTierPrefix[i] = tTierPrefix[i] ?? "Tier " + (i + 1).ToString();
             }
 
             for (int i = tierPrefix.Length-1; i <= 24; i++)
             {
-                tTierColors[i] = "#FFFFFF";
+                tTierColors[i] = tTierColors[i] ?? "#FFFFFF";
             }
 
             tierPrefix = tTierPrefix;
