@@ -16,6 +16,8 @@ public class BlockLevelManager : MonoBehaviour {
 
     private const float BW_CHANCE_INSTANTBREAK = 0.05f;
 
+    private const float LEVEL_CHANGE_DELAY = 0.05f;
+
     private const float CHEST_CHANCE_DOUBLEBLOCK = 0.08f;
 
     private int currentBlockHealth;
@@ -56,7 +58,7 @@ public class BlockLevelManager : MonoBehaviour {
     }
 
     private IEnumerator changeLevel(Biome b, bool explode = false, bool isEnchanted = false, int iteration = 1) {
-        yield return new WaitForSeconds(BW_CHANCE_INSTANTBREAK);
+        yield return new WaitForSeconds(LEVEL_CHANGE_DELAY);
 
         if (explode) {
             for (int i = 0; i < iteration; i++) {
