@@ -92,6 +92,7 @@ public static class RunicDust {
 		
 		string runicStr = (runic + 109).ToString();
 		byte[] bytes = md.ComputeHash(UTF8Encoding.UTF8.GetBytes(runicStr));
+		md.Clear();
 	
 		string hash = string.Empty;
 		for (int i=0; i<bytes.Length; i++) {
