@@ -267,6 +267,40 @@ public class MiningTests
 			TapAndSettle();
 			Assert.Equal(drops + 2, GameData.activeBlockInventory[(int)Block.CurrentBlockToRealBlock(block.BlockType)]);
 		}
+		using (Start(0.0005, Pickaxe.Pumpkin))
+		try
+		{
+			Season("harvest");
+			GameData.seasonalItemLevels[(int)Struts.SeasonalItem.Pumpkin] = 1; // a low level one already owned
+			GameData.updatePPS();
+			FreshBlock(0, 1f);
+			TapAndSettle();
+			Assert.Equal(2, GameData.seasonalItemLevels[(int)Struts.SeasonalItem.Pumpkin]);
+		}
+		finally { Season(null); }
+	}
+
+	static void Season(string code)
+	{
+		GameData.specialEventList = code == null ? string.Empty : code + ":" + DateTimeOffset.UtcNow.AddDays(30).ToUnixTimeSeconds();
+		GameData.ProcessVersionAndEvents();
+	}
+
+	[Fact]
+	public void TheWinterEventAchievementComesWithTheWinterItemsTreasuresAndCandyPickaxe()
+	{
+		using (Start())
+		try
+		{
+			Season("winter");
+			GameData.achievementsEarned[(int)Achievements.AcIds.WinterEvent] = false;
+			foreach (Struts.SeasonalItem item in Struts.SeasonWinter_Items) GameData.seasonalItemLevels[(int)item] = 1;
+			foreach (Struts.SeasonalTreasure treasure in Struts.SeasonWinter_Treasures) GameData.seasonalTreasures[(int)treasure] = true;
+			PickaxeController.UnlockPickaxe(Pickaxe.Candy);
+			GameData.updatePPS();
+			Assert.True(GameData.achievementsEarned[(int)Achievements.AcIds.WinterEvent]);
+		}
+		finally { Season(null); }
 	}
 
 	[Fact]

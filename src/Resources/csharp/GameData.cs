@@ -599,7 +599,7 @@ public static class GameData
 
             if (GLOBAL_CHANCE > BASE_CHANCE)
             {
-                GLOBAL_CHANCE = 0;
+                GLOBAL_CHANCE = BASE_CHANCE;
             }
             if (GLOBAL_CHANCE < 0)
             {
@@ -949,7 +949,7 @@ public static class GameData
             tempList.Add(blk);
         }
         
-        var tBlock = tempList[UnityEngine.Random.Range(0, tempList.Count-1)];
+        var tBlock = tempList[UnityEngine.Random.Range(0, tempList.Count)];
 
         //Decide the cost
         var price = 800;
@@ -1074,7 +1074,7 @@ public static class GameData
             {
                 // Final set of determination for cost to commence.
                 float a = (float)(picksPS / 100.0);
-                float b = chestsOpened / 15;
+                float b = chestsOpened / 15f;
                 priceLocal = (SMCHEST_COST_BASE_RATE * picksPS) * Mathf.Max(b, a);
                 double t = (500 * (chestsOpened + 1));
                 priceLocal = priceLocal < t ? t : priceLocal;
