@@ -114,6 +114,29 @@ public class ChestTests
 	}
 
 	[Fact]
+	public void TheSaleBadgePulsesAtItsOwnSizeEachTimeTheChestStoreOpens()
+	{
+		var own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		Func<float> widest = () => // the badge's widest over a pulse
+		{
+			object view = typeof(mainGUI).GetField("ChestStoreView", own).GetValue(ResourceManager.mainGUI);
+			float w = 0f;
+			for (int i = 0; i < 30; i++, EngineHost.Frame()) w = Math.Max(w, ((LTRect)typeof(ChestStoreView).GetField("saleRect", own).GetValue(view)).width);
+			return w;
+		};
+		OpenChestStore();
+		GameData.runicSaleEnabled = true;
+		try
+		{
+			OpenChestStore();
+			float first = widest();
+			OpenChestStore(); // again, mid-pulse
+			Assert.Equal(first, widest(), 3);
+		}
+		finally { GameData.runicSaleEnabled = false; }
+	}
+
+	[Fact]
 	public void ALargeChestWithoutEnoughRunicLeadsToTheRunicStore()
 	{
 		OpenChestStore();

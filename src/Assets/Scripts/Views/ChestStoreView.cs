@@ -187,10 +187,10 @@ public class ChestStoreView {
 			}
 			else {
 				saleAnimation = new List<LTDescr>();
+				finalXY = new Vector2(saleRect.x, saleRect.y);
+				finalScale = new Vector2(saleRect.width, saleRect.height);
 			}
 
-			finalXY = new Vector2(saleRect.x, saleRect.y);
-			finalScale = new Vector2(saleRect.width, saleRect.height);
 			float scaleRatio = 0.78f;
 			float offsetX = finalScale.x * (1f-scaleRatio) / 2f;
 			float offsetY = finalScale.y * (1f-scaleRatio) / 2f;
