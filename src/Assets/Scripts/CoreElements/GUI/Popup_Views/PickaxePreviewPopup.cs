@@ -31,6 +31,7 @@ public class PickaxePreviewPopup : PopupView {
 
         this.pickName = PickaxeController.GetName(pickaxe);
         this.pickInfo = PickaxeController.GetDescription(pickaxe);
+        this.pickStats = PickaxeController.GetStatsString(pickaxe, true);
 
         float popupHeight = Screen.height * 0.3f;
         float popupImageSize = popupHeight * 0.43f;
@@ -72,7 +73,7 @@ public class PickaxePreviewPopup : PopupView {
         infoStyle.alignment = TextAnchor.MiddleCenter;
         infoStyle.fontSize = GUIUtil.FontSizeCalc(infoStyle, pickInfo, new Vector2(infoRect.width, infoRect.height));
 
-        CustomIntroAnimation();
+        customAnimations = true;
     }
 
     public override void DrawView()
@@ -97,7 +98,7 @@ public class PickaxePreviewPopup : PopupView {
         GUI.Label(infoRect.rect, pickInfo, infoStyle); 
     }
 
-    public void CustomIntroAnimation()
+    public override void CustomAnimations()
     {
         ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.DetailPopup);
 
