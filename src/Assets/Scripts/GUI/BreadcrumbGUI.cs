@@ -21,6 +21,7 @@ public class BreadcrumbGUI : MonoBehaviour
         public Rect clickLoc;
         public LTRect indicatorLoc;
         public bool isAnimating;
+        public LTDescr moveAnimation;
         public Action callback;
         public Func<bool> condition;
 
@@ -55,7 +56,7 @@ public class BreadcrumbGUI : MonoBehaviour
         {
             isAnimating = true;
 
-            LeanTween.move(indicatorLoc, new Vector2(indicatorLoc.x, indicatorLoc.y - indicatorLoc.height / 4), 0.5f).
+            moveAnimation = LeanTween.move(indicatorLoc, new Vector2(indicatorLoc.x, indicatorLoc.y - indicatorLoc.height / 4), 0.5f).
                 setEase(LeanTweenType.easeInOutSine).setLoopPingPong(-1);
 
             indicatorLoc.alpha = 0.01f;
@@ -81,7 +82,7 @@ public class BreadcrumbGUI : MonoBehaviour
 
     private bool[] specialCrumbsEnabled;
 
-    private BreadcrumbGUI()
+    private void Awake()
     {
         CRUMB_WIDTH = Screen.width * 0.05f;
         CRUMB_HEIGHT = Screen.width * 0.12f;
@@ -122,6 +123,7 @@ public class BreadcrumbGUI : MonoBehaviour
 
                 if (crumb.complete)
                 {
+                    LeanTween.cancel(crumb.indicatorLoc, crumb.moveAnimation.uniqueId);
                     bCrumbs.Dequeue();
                 }
             }
