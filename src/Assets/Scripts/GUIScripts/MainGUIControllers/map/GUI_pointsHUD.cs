@@ -5,10 +5,10 @@ using System.Collections.Generic;
 public class GUI_pointsHUD : MonoBehaviour {
     
     private List<pointHUD> HUD_list;
-    private float SPAWN_RANGE_X_MIN = Screen.width * 0.1f;
-    private float SPAWN_RANGE_X_MAX = Screen.width * 0.9f;
-    private float SPAWN_RANGE_Y_MIN = Screen.height * 0.3f;
-    private float SPAWN_RANGE_Y_MAX = Screen.height * 0.7f;
+    private float SPAWN_RANGE_X_MIN;
+    private float SPAWN_RANGE_X_MAX;
+    private float SPAWN_RANGE_Y_MIN;
+    private float SPAWN_RANGE_Y_MAX;
     private GUIStyle normalStyle;
     private GUIStyle trueSwingStyle;
     private GUIStyle criticalStyle;
@@ -21,6 +21,10 @@ public class GUI_pointsHUD : MonoBehaviour {
     
     
     void Start () {
+        SPAWN_RANGE_X_MIN = Screen.width * 0.1f;
+        SPAWN_RANGE_X_MAX = Screen.width * 0.9f;
+        SPAWN_RANGE_Y_MIN = Screen.height * 0.3f;
+        SPAWN_RANGE_Y_MAX = Screen.height * 0.7f;
         HUD_list = new List<pointHUD>();
         normalStyle = new GUIStyle(GUIUtil.baseTextStyle);
         normalStyle.fontSize = (int)((Screen.width / 640.0f)* 30);
