@@ -148,6 +148,7 @@ public class GUITouchScrollView
 		int index;
 		float relativeToList = Screen.height - touchPos.y; //account for lower-left coord origin of iOS
 		relativeToList += this.scrollPosition.y;
+		relativeToList -= this.windowRect.y;
 		relativeToList -= this.listMargin.y;
 		index = (int)(relativeToList/this.rowSize.y);
 		index = System.Math.Min(index,this.numRows);
