@@ -244,6 +244,7 @@ public class AbilityGUIController : MonoBehaviour
         float quarter = fullCooldown/ 4;
 
         float progress = 1 - (PlayerController.AbilityArray[index].CoolDown / fullCooldown);
+        float elapsed = fullCooldown - PlayerController.AbilityArray[index].CoolDown;
 
         if (progress > 0.03f)
         {
@@ -267,20 +268,20 @@ public class AbilityGUIController : MonoBehaviour
             ringAniRects[index].rotation -= degreesToAdd;
             rotateDegrees += degreesToAdd;
         }
-        ringAnimations[index] = LeanTween.rotate(ringAniRects[index], rotateDegrees, fullCooldown);
+        ringAnimations[index] = LeanTween.rotate(ringAniRects[index], rotateDegrees, PlayerController.AbilityArray[index].CoolDown);
         AniRingEnabled[index] = true;
 
-        yield return new WaitForSeconds(quarter);
+        yield return new WaitForSeconds(Mathf.Clamp(quarter * 1 - elapsed, 0f, quarter));
         if (PlayerController.AbilityArray[index].CurrentAbilityState != Ability.AbilityState.OnCoolDown) yield break;
         ringQuarterEnabled[index, 0] = true;
         buttonMaskEnabled[index] = false;
-        yield return new WaitForSeconds(quarter);
+        yield return new WaitForSeconds(Mathf.Clamp(quarter * 2 - elapsed, 0f, quarter));
         if (PlayerController.AbilityArray[index].CurrentAbilityState != Ability.AbilityState.OnCoolDown) yield break;
         ringQuarterEnabled[index, 1] = true;
-        yield return new WaitForSeconds(quarter);
+        yield return new WaitForSeconds(Mathf.Clamp(quarter * 3 - elapsed, 0f, quarter));
         if (PlayerController.AbilityArray[index].CurrentAbilityState != Ability.AbilityState.OnCoolDown) yield break;
         ringQuarterEnabled[index, 2] = true;
-        yield return new WaitForSeconds(quarter);
+        yield return new WaitForSeconds(Mathf.Clamp(quarter * 4 - elapsed, 0f, quarter));
         if (PlayerController.AbilityArray[index].CurrentAbilityState != Ability.AbilityState.OnCoolDown) yield break;
         if (PlayerController.AbilityArray[index].CurrentAbilityState != Ability.AbilityState.Ready)
             ringQuarterEnabled[index, 3] = true;
