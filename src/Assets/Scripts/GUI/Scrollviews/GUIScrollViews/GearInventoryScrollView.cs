@@ -170,6 +170,7 @@ public class GearInventoryScrollView : GUITouchScrollView {
                     curLevel = SpecialItems.ItemLevel((Struts.SpecialItem)itemIndex);
                     if (firstLoad || level != curLevel) {
                         firstLoad = hidden = false;
+                        level = curLevel;
                         unlocked = curLevel > 0;
                         skipped = (itemIndex == (int)Struts.SpecialItem.BossCostumeHalloween && !unlocked) 
                             ? true : false;
