@@ -478,7 +478,7 @@ public class PrestigePopup : PopupView {
                     GUI.Button(infoButton.rect, GUIContent.none, GUIStyle.none) && !prestigeAnimationsBegun) {
                 InfoButtonClick();
             }
-            if (GUI.Button(noButton.rect, GUIContent.none, GUIStyle.none) && !prestigeAnimationsBegun) {
+            if (!showInfoPopup && GUI.Button(noButton.rect, GUIContent.none, GUIStyle.none) && !prestigeAnimationsBegun) {
                 popUpComplete = true;
             }
             if (!prestigeAnimationsBegun) {
