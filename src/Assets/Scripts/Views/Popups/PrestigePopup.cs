@@ -682,9 +682,9 @@ public class PrestigePopup : PopupView {
         int maxParticleWaves = 25;
         for (int i = 0; i < maxParticleWaves; i++) {
             if (i < 5) {
-                QueueParticles(UnityEngine.Random.Range(1, 2));
+                QueueParticles(UnityEngine.Random.Range(1, 3));
             } else {
-                QueueParticles(UnityEngine.Random.Range(2, 3));
+                QueueParticles(UnityEngine.Random.Range(2, 4));
             }
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.15f, 0.25f));
             if (runicRect.alpha >= 0.95f) {
