@@ -116,7 +116,7 @@ public class RedeemCodePopup : PopupView {
         if (textField.alpha == 1.0f) {
             inputString = GUI.TextField(textField.rect, inputString, inputTextLength, titleStyle);
             if (!keyboardSummoned) {
-                if ((Input.touchCount > 0 && textField.rect.Contains(Input.touches[0].position)) ||
+                if ((Input.touchCount > 0 && textField.rect.Contains(new Vector2(Input.touches[0].position.x, Screen.height - Input.touches[0].position.y))) ||
                     (Input.GetMouseButtonDown(0) && textField.rect.Contains(Event.current.mousePosition))) {
                     keyboardSummoned = true;
                     AnimateWindowToState(windowState.CodeEntry);
