@@ -125,6 +125,11 @@ public class mainGUI : MonoBehaviour
         BiomeGUIView = new BiomeGUIView(MenuViewRect, ScrollRowHeight);
     }
 
+    private void OnDestroy()
+    {
+        RunicDust.RunicUpdated -= RunicUpdate;
+    }
+
     void Update()
     {
         // Data Model related GUI specific update
