@@ -283,8 +283,14 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add(new PlayerLoop.Invocation { method = methodName, due = Time.time + time, repeat = repeatRate });
 
 		public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
-		public Coroutine StartCoroutine(string methodName) => PlayerLoop.Message(this, methodName, null) is IEnumerator e ? PlayerLoop.StartCoroutine(this, e) : null;
+		public Coroutine StartCoroutine(string methodName)
+		{
+			Coroutine c = PlayerLoop.Message(this, methodName, null) is IEnumerator e ? PlayerLoop.StartCoroutine(this, e) : null;
+			if (c != null) c.methodName = methodName;
+			return c;
+		}
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) PlayerLoop.Stop(c); }
+		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) PlayerLoop.Stop(c); }
 	}
 
 	public class YieldInstruction { }
@@ -293,6 +299,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal object waitFor;

@@ -360,6 +360,7 @@ public class GUITest : MonoBehaviour {
 
 	void BlockBreakCycleWrapper() { 
 		blockBreakCycle = blockBreakCycle ? false : true;
+		StopCoroutine( "cycleBreak" );
 		if(blockBreakCycle) StartCoroutine( "cycleBreak" ); 
 	}
 	
