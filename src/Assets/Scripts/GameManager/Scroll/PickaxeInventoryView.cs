@@ -393,7 +393,7 @@ public class PickaxeInventoryView : GUITouchScrollView {
 
 			if (j>itemsPerRow) {
 				j = 1;
-				rPicks.x = rCircX_padding;
+				rPicks.x = rCircContainer.x;
 				rPicksImg.x = rPicks.x + rCircImg_buffer;
 				rPickLock.x = rPicks.x + rCircLock_buffer;
 
