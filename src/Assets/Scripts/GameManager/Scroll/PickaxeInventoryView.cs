@@ -298,7 +298,7 @@ public class PickaxeInventoryView : GUITouchScrollView {
 			GUI.Box (rUpProgBar, GUIContent.none, ResourceManager.whiteBorder80);
 
 			// draw name of block,relevant
-			GUI.Label (rUpProgBar, activePick.blockName, LvlTextStyle);
+			GUI.Label (rUpProgBar, activePick.blockName, BlockTitleStyle);
 		}
 
 
