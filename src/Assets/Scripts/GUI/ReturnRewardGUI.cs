@@ -18,6 +18,7 @@ public class ReturnRewardGUI : MonoBehaviour {
 	private Vector2 destination;
 	private LTRect buttonRect;
 	private LTRect buttonRectSpin;
+	private LTDescr spinTween;
 	private Texture2D btn_texture;
 	private Texture2D btn_highlight;
 
@@ -72,6 +73,11 @@ public class ReturnRewardGUI : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy(){
+		if (spinTween != null)
+			LeanTween.cancel (buttonRectSpin, spinTween.uniqueId);
+	}
+
 	void OnApplicationPause( bool pauseStatus ){
 		if (pauseStatus)
 			Destroy (gameObject);
@@ -120,7 +126,7 @@ public class ReturnRewardGUI : MonoBehaviour {
 	{	
         clickableButton = true;
 		LeanTween.alpha (buttonRectSpin, 1f, 0.5f);
-		LeanTween.rotate (buttonRectSpin, -360, 1.0f).setRepeat (-1);
+		spinTween = LeanTween.rotate (buttonRectSpin, -360, 1.0f).setRepeat (-1);
 
 		//play starting sfx
         ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.IdlePPSIconIntro, 0.25f);
