@@ -1024,7 +1024,6 @@ public class mainGUI : MonoBehaviour
                 if (AbilityView == null) { AbilityView = new AbilityMenuGUIView(MenuViewRect); }
                 AbilityView.updateData();
                 AbilityView.ActionSubscribe();
-                currentScrollView = null;
                 animateMenuIndicator(currentGUIMethod, Menu_Title_buttonIndicatorLocs[6], new List<GUIMethod> {InventoryGUI_1, InventoryGUI_2, InventoryGUI_3});
                 currentGUIMethod = InventoryGUI_4;
                 break;
@@ -1047,7 +1046,6 @@ public class mainGUI : MonoBehaviour
             case GUIview.StoreGUI_3:
                 if (ChestStoreView == null) { ChestStoreView = new ChestStoreView(MenuViewRect); }
                 ChestStoreView.updateData();
-                currentScrollView = null;
                 animateMenuIndicator(currentGUIMethod, Menu_Title_buttonIndicatorLocs[5], new List<GUIMethod> {StoreGUI_1, StoreGUI_2, StoreGUI_4});
                 currentGUIMethod = StoreGUI_3;
                 break;
@@ -1055,7 +1053,6 @@ public class mainGUI : MonoBehaviour
                 if (RunicStoreView == null) { RunicStoreView = new RunicStoreView(MenuViewRect); }
                 RunicStoreView.updateData();
                 RunicStoreView.ActionSubscribe();
-                currentScrollView = null;
                 animateMenuIndicator(currentGUIMethod, Menu_Title_buttonIndicatorLocs[6], new List<GUIMethod> {StoreGUI_1, StoreGUI_2, StoreGUI_3});
                 currentGUIMethod = StoreGUI_4;
                 break;
@@ -1069,7 +1066,6 @@ public class mainGUI : MonoBehaviour
             case GUIview.SocialGUI:
                 if (SocialMenuView == null) { SocialMenuView = new SocialMenu(MenuViewRect); }
                 SocialMenuView.updateData();
-                currentScrollView = null;
                 animateMenuIndicator(currentGUIMethod, Menu_Title_buttonIndicatorLocs[0], new List<GUIMethod> {StatisticsGUI, SettingsGUI});
                 currentGUIMethod = SocialGUI;
                 LeanTween.move(Menu_Title_buttonIndictorCurrent, Menu_Title_buttonIndicatorLocs[0], 0.3f);
