@@ -92,7 +92,7 @@ public static class PrestigeController
 	
 	public static double GetPickaxeStrengthMultiplier(int pickaxeLevel) {
 		if (pickaxeLevel > 1) {
-			return (double)getCalculatedPickaxeStrengthMultiplier(pickaxeLevel - 1);
+			return getCalculatedPickaxeStrengthMultiplier(pickaxeLevel - 1);
 		}
 		else {
 			return 1f;

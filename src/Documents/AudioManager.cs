@@ -80,9 +80,9 @@ public class AudioManager : MonoBehaviour
         if (RunicRemove.Length == 0)
         {
             RunicRemove = new AudioClip[3];
-            RunicRemove[0] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove1") as AudioClip;
-            RunicRemove[1] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove2") as AudioClip;
-            RunicRemove[2] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove3") as AudioClip;
+            RunicRemove[0] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove1");
+            RunicRemove[1] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove2");
+            RunicRemove[2] = Resources.Load<AudioClip>("Audio/PrestigeAndRunic/RunicRemove3");
         }
 
         ResourceManager.AudioManager.audioPlay(RunicRemove[UnityEngine.Random.Range(0, RunicRemove.Length)], 1);

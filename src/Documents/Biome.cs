@@ -251,21 +251,21 @@ public class Biome
 
     {
 
-        currentBlockPickUpAudio.Add(Resources.Load<AudioClip>("Audio/Blocks/blockpickup1") as AudioClip);
+        currentBlockPickUpAudio.Add(Resources.Load<AudioClip>("Audio/Blocks/blockpickup1"));
 
-        currentBlockPickUpAudio.Add(Resources.Load<AudioClip>("Audio/Blocks/blockpickup2") as AudioClip);
+        currentBlockPickUpAudio.Add(Resources.Load<AudioClip>("Audio/Blocks/blockpickup2"));
 
 
 
-        Grass = Resources.Load<Material>("Textures/Materials/grasstop_mat") as Material;
+        Grass = Resources.Load<Material>("Textures/Materials/grasstop_mat");
 
-        Dirt = Resources.Load<Material>("Textures/Materials/dirt_mat") as Material;
+        Dirt = Resources.Load<Material>("Textures/Materials/dirt_mat");
 
-        Snow = Resources.Load<Material>("Textures/Materials/snow_mat") as Material;
+        Snow = Resources.Load<Material>("Textures/Materials/snow_mat");
 
-        Podzol = Resources.Load<Material>("Textures/Materials/podzoltop_mat") as Material;
+        Podzol = Resources.Load<Material>("Textures/Materials/podzoltop_mat");
 
-        PodzolSide = Resources.Load<Material>("Textures/Materials/podzol_side_mat") as Material;
+        PodzolSide = Resources.Load<Material>("Textures/Materials/podzol_side_mat");
 
     }
 
