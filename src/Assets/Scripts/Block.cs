@@ -153,8 +153,7 @@ public class Block
         // Load in texture from resources
         string address = "Textures/Materials/" + blockid.ToString() + "_mat";
 
-        Material material = Resources.Load(address) as Material;
-        return material;
+        return Resources.Load(address) as Material;
     }
     public struct BlockResourceDefinition
     {

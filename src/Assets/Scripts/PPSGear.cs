@@ -98,8 +98,7 @@ public static class PPSGear
 
     public static int FinalLevelForItem(Struts.PPSEquipment itemType)
     {
-        int maxLevelForItem = maxPPSTierLevel * 25 - 1;
-        return maxLevelForItem;
+        return maxPPSTierLevel * 25 - 1;
     }
     
     public static void GetTextures(Struts.PPSEquipment iType, int level, out Texture2D img, out Texture2D glowImg, out Color glowColor)
@@ -130,18 +129,14 @@ public static class PPSGear
     {
         string imgPath = PPSGear.equipTexPath + iType.ToString() + tail.ToString();
 
-        Texture2D img = Resources.Load(imgPath) as Texture2D;
-
-        return img;
+        return Resources.Load(imgPath) as Texture2D;
     }
 
     public static Texture2D GetGlowImage(Struts.PPSEquipment iType)
     {
         string imgPath = PPSGear.equipTexPath + iType.ToString() + (PPSGear.maxPPSTierLevel + 1).ToString();
 
-        Texture2D img = Resources.Load(imgPath) as Texture2D;
-
-        return img;
+        return Resources.Load(imgPath) as Texture2D;
     }
 
     public static Color GetPPSGlowColor(int tier)

@@ -123,8 +123,7 @@ public static class SpecialItems
         {
             append = level.ToString();
         }
-        Texture2D img = Resources.Load(PPSGear.treasureTexPath + item.ToString() + append) as Texture2D;
-        return img;
+        return Resources.Load(PPSGear.treasureTexPath + item.ToString() + append) as Texture2D;
     }
 
     public static Inventory.ItemCost GetCost(Struts.SpecialItem item)
