@@ -98,7 +98,7 @@ public static class PPSGear
 
     public static int FinalLevelForItem(Struts.PPSEquipment itemType)
     {
-        return maxPPSTierLevel * 25 - 1;
+        return maxPPSTierLevel * GameData.MAX_GEAR_TIERS - 1;
     }
     
     public static void GetTextures(Struts.PPSEquipment iType, int level, out Texture2D img, out Texture2D glowImg, out Color glowColor)
@@ -329,48 +329,48 @@ public static class PPSGear
 
 
         //weapons
-        itemDamage[4, 0] = 0.0f;
-        itemDamage[4, 1] = 3.5f;
-        itemDamage[4, 2] = 10.5f;
-        itemDamage[4, 3] = 22.0f;
-        itemDamage[4, 4] = 35.0f;
-        itemDamage[4, 5] = 70.0f;
-        itemDamage[4, 6] = 130.0f;
-        itemDamage[4, 7] = 220.0f;
-        itemDamage[4, 8] = 350.0f;
-        itemDamage[4, 9] = 530.0f;
-        itemDamage[4, 10] = 780.0f;
-        itemDamage[4, 11] = 1100.0f;
-        itemDamage[4, 12] = 1530.0f;
-        itemDamage[4, 13] = 2080.0f;
-        itemDamage[4, 14] = 2750.0f;
-        itemDamage[4, 15] = 3600.0f;
-        itemDamage[4, 16] = 4600.0f;
-        itemDamage[4, 17] = 5850.0f;
-        itemDamage[4, 18] = 7300.0f;
-        itemDamage[4, 19] = 9001.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 0] = 0.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 1] = 3.5f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 2] = 10.5f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 3] = 22.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 4] = 35.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 5] = 70.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 6] = 130.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 7] = 220.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 8] = 350.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 9] = 530.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 10] = 780.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 11] = 1100.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 12] = 1530.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 13] = 2080.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 14] = 2750.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 15] = 3600.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 16] = 4600.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 17] = 5850.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 18] = 7300.0f;
+        itemDamage[(int)Struts.PPSEquipment.Axe, 19] = 9001.0f;
 
 
-        itemDamage[5, 0] = 0.0f;
-        itemDamage[5, 1] = 3.0f;
-        itemDamage[5, 2] = 9.0f;
-        itemDamage[5, 3] = 18.0f;
-        itemDamage[5, 4] = 30.0f;
-        itemDamage[5, 5] = 60.0f;
-        itemDamage[5, 6] = 110.0f;
-        itemDamage[5, 7] = 190.0f;
-        itemDamage[5, 8] = 300.0f;
-        itemDamage[5, 9] = 450.0f;
-        itemDamage[5, 10] = 670.0f;
-        itemDamage[5, 11] = 950.0f;
-        itemDamage[5, 12] = 1300.0f;
-        itemDamage[5, 13] = 1750.0f;
-        itemDamage[5, 14] = 2350.0f;
-        itemDamage[5, 15] = 3080.0f;
-        itemDamage[5, 16] = 3950.0f;
-        itemDamage[5, 17] = 5020.0f;
-        itemDamage[5, 18] = 6300.0f;
-        itemDamage[5, 19] = 7800.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 0] = 0.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 1] = 3.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 2] = 9.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 3] = 18.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 4] = 30.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 5] = 60.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 6] = 110.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 7] = 190.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 8] = 300.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 9] = 450.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 10] = 670.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 11] = 950.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 12] = 1300.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 13] = 1750.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 14] = 2350.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 15] = 3080.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 16] = 3950.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 17] = 5020.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 18] = 6300.0f;
+        itemDamage[(int)Struts.PPSEquipment.Bow, 19] = 7800.0f;
 
 
         itemDamage[(int)Struts.PPSEquipment.Sword, 0] = 0.0f;
@@ -482,12 +482,12 @@ public static class PPSGear
                 tierColors[i] = row[1];
             }
         }
-        if (tierPrefix.Length != 25)
+        if (tierPrefix.Length != GameData.MAX_GEAR_TIERS)
         {
-            string[] tTierPrefix = new string[25];
-            string[] tTierColors = new string[25];
-            Array.Copy(tierPrefix, tTierPrefix, Math.Min(tierPrefix.Length, 25));
-            Array.Copy(tierColors, tTierColors, Math.Min(tierColors.Length, 25));
+            string[] tTierPrefix = new string[GameData.MAX_GEAR_TIERS];
+            string[] tTierColors = new string[GameData.MAX_GEAR_TIERS];
+            Array.Copy(tierPrefix, tTierPrefix, Math.Min(tierPrefix.Length, GameData.MAX_GEAR_TIERS));
+            Array.Copy(tierColors, tTierColors, Math.Min(tierColors.Length, GameData.MAX_GEAR_TIERS));
 
             for (int i = tierPrefix.Length-1; i <= 24; i++)
             {
