@@ -50,8 +50,8 @@ public class ChestDrops {
         this.genChestTreasure = null;
         this.genSeasonalTreasure = null;
         this.genPickaxe = null;
-        this.generatedBlocks = new BlockIndex[5];
-        this.blockQuantity = new Int32[5];
+        this.generatedBlocks = new BlockIndex[ChestAnimation.NUM_OF_BLOCKS_IN_CHEST];
+        this.blockQuantity = new Int32[ChestAnimation.NUM_OF_BLOCKS_IN_CHEST];
 
         this.rollBlocks();
         this.rollPPSItem();
@@ -230,7 +230,7 @@ public class ChestDrops {
             this.generatedBlocks[2] = this.GenRareBlock();
             this.blockQuantity[2] = UnityEngine.Random.Range(BIG_CHEST_RARE_MIN, BIG_CHEST_RARE_MAX);
 
-            for (Int32 inList = 3; inList < 5; inList++) {
+            for (Int32 inList = 3; inList < ChestAnimation.NUM_OF_BLOCKS_IN_CHEST; inList++) {
                 if (this.RollFor(BIG_CHEST_REMAINING_RARE)) {
                     this.generatedBlocks[inList] = this.GenRareBlock();
                 } else {
@@ -249,7 +249,7 @@ public class ChestDrops {
                 startIndex = 0;
             }
 
-            for (Int32 inList = startIndex; inList < 5; inList++) {
+            for (Int32 inList = startIndex; inList < ChestAnimation.NUM_OF_BLOCKS_IN_CHEST; inList++) {
                 if (inList > 0 && GameData.biomesUnlocked[inList] && this.RollFor(SMALL_CHEST_REMAINING_RARE)) {
                     this.generatedBlocks[inList] = this.GenRareBlock();
                 } else {
@@ -290,8 +290,8 @@ public class ChestDrops {
     }
 
     private void ShuffleBlockArray() {
-        for (Int32 fst = 0; fst < 5; fst++) {
-            var idx = (Int32)(fst + ResourceManager.rand.NextDouble() * (5 - fst));
+        for (Int32 fst = 0; fst < ChestAnimation.NUM_OF_BLOCKS_IN_CHEST; fst++) {
+            var idx = (Int32)(fst + ResourceManager.rand.NextDouble() * (ChestAnimation.NUM_OF_BLOCKS_IN_CHEST - fst));
             if (idx != fst) {
                 var tempB = this.generatedBlocks[idx];
                 this.generatedBlocks[idx] = this.generatedBlocks[fst];
@@ -304,7 +304,7 @@ public class ChestDrops {
     }
 
     private void RemoveIneligibleBlocks(ref List<BlockIndex> bList) {
-        for (Int32 inList = 0; inList < 5; inList++) {
+        for (Int32 inList = 0; inList < ChestAnimation.NUM_OF_BLOCKS_IN_CHEST; inList++) {
             if (bList.Contains(this.generatedBlocks[inList])) {
                 bList.Remove(this.generatedBlocks[inList]);
             }
