@@ -37,7 +37,7 @@ public class TutorialController : MonoBehaviour {
 	
 	private void TutorialChecks () {
 		if (GameData.IsTutorialEnabled(TutorialType.PPS) && !CrumbShownStatus(TutorialType.PPS)) {
-			if (GameData.ppsEquipmentLevels[3] > 0) {
+			if (GameData.ppsEquipmentLevels[(int)PPSEquipment.Boots] > 0) {
 				GameData.DisableTutorial(TutorialType.PPS);
 			}
 			else if ((GameData.activeBlockInventory[(int)BlockIndex.Dirt] >= 10) && !tutorialLock) {
@@ -60,7 +60,7 @@ public class TutorialController : MonoBehaviour {
 		
 		if (GameData.IsTutorialEnabled(TutorialType.Carrot) && !CrumbShownStatus(TutorialType.Carrot) && 
 				!GameData.IsTutorialEnabled(TutorialType.PPS)) {
-			if (GameData.biomeItems[0] > 0) {
+			if (GameData.biomeItems[(int)BiomeItem.CarrotOnStick] > 0) {
 				GameData.DisableTutorial(TutorialType.Carrot);
 			}
 			else if ((GameData.picksPS > 6.0f) && (GameData.activeBlockInventory[(int)BlockIndex.Wood] >= PPSBiomeItems.GetCost(BiomeItem.CarrotOnStick).cost) 

@@ -1835,7 +1835,7 @@ public static class GameData
 
             pickaxesUnlocked = new bool[Enum.GetNames(typeof(Pickaxe)).Length];
             pickaxeLevels = new int[Enum.GetNames(typeof(Pickaxe)).Length];
-            pickaxesUnlocked[0] = true;
+            pickaxesUnlocked[(int)Pickaxe.Wood] = true;
             for (int i = 0; i < encPrefs.pickAxesUnlocked.Length; i ++)
             {
                 if (encPrefs.pickAxesUnlocked[i])

@@ -831,7 +831,7 @@ public static class PickaxeController
         public bool isVanity = false;
         public float vanityPercent = 0.0f;
         public int prestigeOffset;
-        public int maxLevel = 9;
+        public int maxLevel = PICKAXE_MAX_LEVEL;
         public bool specialTexture = false;
         public Struts.Biomes biomeAffinity;
 
