@@ -38,29 +38,29 @@ public class Cave : Biome
 
 
 
-        Block _00 = null;
+        Block bedrock = null;
 
-        Block _01 = null;
+        Block gravel = null;
 
-        Block _02 = null;
+        Block coal = null;
 
-        Block _03 = null;
+        Block diamond = null;
 
-        Block _04 = null;
+        Block emerald = null;
 
-        Block _05 = null;
+        Block gold = null;
 
-        Block _06 = null;
+        Block iron = null;
 
-        Block _07 = null;
+        Block redstone = null;
 
-        Block _08 = null;
+        Block lapis = null;
 
-        Block _09 = null;
+        Block stone = null;
 
-        Block _10 = null;
+        Block obsidian = null;
 
-        Block _11 = null;
+        Block runic = null;
 
 
 
@@ -68,15 +68,15 @@ public class Cave : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 6000f * (float)blockMultiplier;
+        float bedrockHealth = 6000f * (float)blockMultiplier;
 
-        float _01Health = 180f * (float)blockMultiplier;
+        float stoneHealth = 180f * (float)blockMultiplier;
 
-        float _02Health = 400f * (float)blockMultiplier;
+        float oreHealth = 400f * (float)blockMultiplier;
 
-        float _03Health = 3000f * (float)blockMultiplier;
+        float obsidianHealth = 3000f * (float)blockMultiplier;
 
-        float _04Health = 3600f * (float)blockMultiplier;
+        float runicHealth = 3600f * (float)blockMultiplier;
 
 
 
@@ -90,29 +90,29 @@ public class Cave : Biome
 
 
 
-        float[,] percentHealth = {{_00Health, 1f}, //Bedrock
+        float[,] percentHealth = {{bedrockHealth, 1f}, //Bedrock
 
-                 {_01Health, 12f}, //Gravel
+                 {stoneHealth, 12f}, //Gravel
 
-                 {_01Health, 12f}, //Coal
+                 {stoneHealth, 12f}, //Coal
 
-                 {_02Health, 3f}, //Diamond
+                 {oreHealth, 3f}, //Diamond
 
-                 {_02Health, 1f}, //Emerald
+                 {oreHealth, 1f}, //Emerald
 
-                 {_02Health, 5f}, //Gold
+                 {oreHealth, 5f}, //Gold
 
-                 {_02Health, 15f}, //Iron
+                 {oreHealth, 15f}, //Iron
 
-                 {_02Health, 7f}, //Redstone
+                 {oreHealth, 7f}, //Redstone
 
-                 {_02Health, 14f}, //Lapis
+                 {oreHealth, 14f}, //Lapis
 
-                 {_01Health, 23.975f}, //Stone
+                 {stoneHealth, 23.975f}, //Stone
 
-                 {_03Health, 6f}, //Obsidian
+                 {obsidianHealth, 6f}, //Obsidian
 
-                 {_04Health, 0.025f}}; //Runic
+                 {runicHealth, 0.025f}}; //Runic
 
 
 
@@ -128,65 +128,65 @@ public class Cave : Biome
 
         //Create Blocks
 
-        _00 = new Block(BlockIndex.Bedrock, audioStoneDig, audioStoneBreak, _00Health, convertedPercent[00]);
+        bedrock = new Block(BlockIndex.Bedrock, audioStoneDig, audioStoneBreak, bedrockHealth, convertedPercent[00]);
 
-        _01 = new Block(BlockIndex.Gravel, audioDirtDig, audioDirtBreak, _01Health, convertedPercent[01]);
+        gravel = new Block(BlockIndex.Gravel, audioDirtDig, audioDirtBreak, stoneHealth, convertedPercent[01]);
 
-        _02 = new Block(BlockIndex.Coal, audioStoneDig, audioStoneBreak, _01Health, convertedPercent[02]);
+        coal = new Block(BlockIndex.Coal, audioStoneDig, audioStoneBreak, stoneHealth, convertedPercent[02]);
 
-        _03 = new Block(BlockIndex.Diamond, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[03]);
+        diamond = new Block(BlockIndex.Diamond, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[03]);
 
-        _04 = new Block(BlockIndex.Emerald, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[04]);
+        emerald = new Block(BlockIndex.Emerald, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[04]);
 
-        _05 = new Block(BlockIndex.Gold, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[05]);
+        gold = new Block(BlockIndex.Gold, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[05]);
 
-        _06 = new Block(BlockIndex.Iron, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[06]);
+        iron = new Block(BlockIndex.Iron, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[06]);
 
-        _07 = new Block(BlockIndex.Redstone, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[07]);
+        redstone = new Block(BlockIndex.Redstone, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[07]);
 
-        _08 = new Block(BlockIndex.Lapis, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[08]);
+        lapis = new Block(BlockIndex.Lapis, audioStoneDig, audioStoneBreak, oreHealth, convertedPercent[08]);
 
 
 
         //Default level
 
-        currentBlock = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, _01Health, convertedPercent[9]);
+        currentBlock = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, stoneHealth, convertedPercent[9]);
 
 
 
-        _09 = currentBlock;
+        stone = currentBlock;
 
 
 
-        _10 = new Block(BlockIndex.Obsidian, audioStoneDig, audioStoneBreak, _03Health, convertedPercent[10]);
+        obsidian = new Block(BlockIndex.Obsidian, audioStoneDig, audioStoneBreak, obsidianHealth, convertedPercent[10]);
 
-        _11 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _04Health, convertedPercent[convertedPercent.Length - 1]);
+        runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(bedrock);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(gravel);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(coal);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(diamond);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(emerald);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(gold);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(iron);
 
-        currentBlocks.Add(_07);
+        currentBlocks.Add(redstone);
 
-        currentBlocks.Add(_08);
+        currentBlocks.Add(lapis);
 
-        currentBlocks.Add(_09);
+        currentBlocks.Add(stone);
 
-        currentBlocks.Add(_10);
+        currentBlocks.Add(obsidian);
 
-        currentBlocks.Add(_11);
+        currentBlocks.Add(runic);
 
 
 

@@ -38,19 +38,19 @@ public class Desert : Biome
 
 
 
-        Block _00 = null;
+        Block sand = null;
 
-        Block _01 = null;
+        Block cactus = null;
 
-        Block _02 = null;
+        Block sandstoneSide = null;
 
-        Block _03 = null;
+        Block sandstoneCarved = null;
 
-        Block _04 = null;
+        Block sandstoneSmooth = null;
 
-        Block _05 = null;
+        Block glass = null;
 
-        Block _06 = null;
+        Block runic = null;
 
 
 
@@ -58,15 +58,15 @@ public class Desert : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 75f * (float)blockMultiplier;
+        float sandHealth = 75f * (float)blockMultiplier;
 
-        float _01Health = 60f * (float)blockMultiplier;
+        float cactusHealth = 60f * (float)blockMultiplier;
 
-        float _02Health = 82.5f * (float)blockMultiplier;
+        float sandstoneHealth = 82.5f * (float)blockMultiplier;
 
-        float _03Health = 15f * (float)blockMultiplier;
+        float glassHealth = 15f * (float)blockMultiplier;
 
-        float _04Health = 1800f * (float)blockMultiplier;
+        float runicHealth = 1800f * (float)blockMultiplier;
 
 
 
@@ -80,15 +80,15 @@ public class Desert : Biome
 
 
 
-        float[,] percentHealth = {{_00Health, 58.985f}, //Sand
+        float[,] percentHealth = {{sandHealth, 58.985f}, //Sand
 
-                 {_01Health, 20f}, //Cactus
+                 {cactusHealth, 20f}, //Cactus
 
-                 {_02Health, 20f}, //Sandstone
+                 {sandstoneHealth, 20f}, //Sandstone
 
-                 {_03Health, 1f}, //Glass
+                 {glassHealth, 1f}, //Glass
 
-                 {_04Health, 0.015f}}; //Runic
+                 {runicHealth, 0.015f}}; //Runic
 
 
 
@@ -104,41 +104,41 @@ public class Desert : Biome
 
         //Create Blocks
 
-        _00 = new Block(BlockIndex.Sand, audioSandDig, audioSandBreak, _00Health, convertedPercent[00]);
+        sand = new Block(BlockIndex.Sand, audioSandDig, audioSandBreak, sandHealth, convertedPercent[00]);
 
-        _01 = new Block(BlockIndex.Cactus, audioCactusDig, audioCactusBreak, _01Health, convertedPercent[01]);
+        cactus = new Block(BlockIndex.Cactus, audioCactusDig, audioCactusBreak, cactusHealth, convertedPercent[01]);
 
-        _02 = new Block(BlockIndex.SandstoneSide, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[02]);
+        sandstoneSide = new Block(BlockIndex.SandstoneSide, audioStoneDig, audioStoneBreak, sandstoneHealth, convertedPercent[02]);
 
-        _03 = new Block(BlockIndex.SandstoneCarved, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[03]);
+        sandstoneCarved = new Block(BlockIndex.SandstoneCarved, audioStoneDig, audioStoneBreak, sandstoneHealth, convertedPercent[03]);
 
-        _04 = new Block(BlockIndex.SandstoneSmooth, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[04]);
+        sandstoneSmooth = new Block(BlockIndex.SandstoneSmooth, audioStoneDig, audioStoneBreak, sandstoneHealth, convertedPercent[04]);
 
-        _05 = new Block(BlockIndex.Glass, audioGlassDig, audioGlassBreak, _03Health, convertedPercent[05]);
+        glass = new Block(BlockIndex.Glass, audioGlassDig, audioGlassBreak, glassHealth, convertedPercent[05]);
 
-        _06 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _04Health, convertedPercent[convertedPercent.Length - 1]);
+        runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
         //Default level
 
-        currentBlock = _00;
+        currentBlock = sand;
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(sand);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(cactus);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(sandstoneSide);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(sandstoneCarved);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(sandstoneSmooth);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(glass);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(runic);
 
 
 

@@ -38,23 +38,23 @@ public class Mesa : Biome
 
 
 
-        Block _00 = null;
+        Block redSand = null;
 
-        Block _01 = null;
+        Block cactus = null;
 
-        Block _02 = null;
+        Block redSandstoneCarved = null;
 
-        Block _03 = null;
+        Block redSandstoneMix = null;
 
-        Block _04 = null;
+        Block redSandstoneSide = null;
 
-        Block _05 = null;
+        Block hardenedClay = null;
 
-        Block _06 = null;
+        Block stone = null;
 
-        Block _07 = null;
+        Block topaz = null;
 
-        Block _08 = null;
+        Block runic = null;
 
 
 
@@ -62,15 +62,15 @@ public class Mesa : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 325f * (float)blockMultiplier;
+        float redSandHealth = 325f * (float)blockMultiplier;
 
-        float _01Health = 300f * (float)blockMultiplier;
+        float cactusStoneHealth = 300f * (float)blockMultiplier;
 
-        float _02Health = 400f * (float)blockMultiplier;
+        float sandstoneTopazHealth = 400f * (float)blockMultiplier;
 
-        float _03Health = 500f * (float)blockMultiplier;
+        float hardenedClayHealth = 500f * (float)blockMultiplier;
 
-        float _04Health = 7800f * (float)blockMultiplier;
+        float runicHealth = 7800f * (float)blockMultiplier;
 
 
 
@@ -84,19 +84,19 @@ public class Mesa : Biome
 
 
 
-        float[,] percentHealth = {{_00Health, 29.475f}, //RedSand
+        float[,] percentHealth = {{redSandHealth, 29.475f}, //RedSand
 
-                 {_01Health, 15f}, //Cactus
+                 {cactusStoneHealth, 15f}, //Cactus
 
-                 {_02Health, 20f}, //RedSandstone
+                 {sandstoneTopazHealth, 20f}, //RedSandstone
 
-                 {_03Health, 26.5f}, //HardenedClay
+                 {hardenedClayHealth, 26.5f}, //HardenedClay
 
-                 {_01Health, 8f}, //Stone
+                 {cactusStoneHealth, 8f}, //Stone
 
-                 {_02Health, 1f}, //Topaz
+                 {sandstoneTopazHealth, 1f}, //Topaz
 
-                 {_04Health, 0.025f}}; //Runic
+                 {runicHealth, 0.025f}}; //Runic
 
 
 
@@ -112,49 +112,49 @@ public class Mesa : Biome
 
         //Create Blocks
 
-        _00 = new Block(BlockIndex.RedSand, audioSandDig, audioSandBreak, _00Health, convertedPercent[00]);
+        redSand = new Block(BlockIndex.RedSand, audioSandDig, audioSandBreak, redSandHealth, convertedPercent[00]);
 
-        _01 = new Block(BlockIndex.Cactus, audioCactusDig, audioCactusBreak, _01Health, convertedPercent[01]);
+        cactus = new Block(BlockIndex.Cactus, audioCactusDig, audioCactusBreak, cactusStoneHealth, convertedPercent[01]);
 
-        _02 = new Block(BlockIndex.RedSandstoneCarved, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[02]);
+        redSandstoneCarved = new Block(BlockIndex.RedSandstoneCarved, audioStoneDig, audioStoneBreak, sandstoneTopazHealth, convertedPercent[02]);
 
-        _03 = new Block(BlockIndex.RedSandstoneMix, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[03]);
+        redSandstoneMix = new Block(BlockIndex.RedSandstoneMix, audioStoneDig, audioStoneBreak, sandstoneTopazHealth, convertedPercent[03]);
 
-        _04 = new Block(BlockIndex.RedSandstoneSide, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[04]);
+        redSandstoneSide = new Block(BlockIndex.RedSandstoneSide, audioStoneDig, audioStoneBreak, sandstoneTopazHealth, convertedPercent[04]);
 
-        _05 = new Block(BlockIndex.HardenedClay, audioStoneDig, audioStoneBreak, _03Health, convertedPercent[05]);
+        hardenedClay = new Block(BlockIndex.HardenedClay, audioStoneDig, audioStoneBreak, hardenedClayHealth, convertedPercent[05]);
 
-        _06 = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, _01Health, convertedPercent[06]);
+        stone = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, cactusStoneHealth, convertedPercent[06]);
 
-        _07 = new Block(BlockIndex.Topaz, audioStoneDig, audioStoneBreak, _02Health, convertedPercent[07]);
+        topaz = new Block(BlockIndex.Topaz, audioStoneDig, audioStoneBreak, sandstoneTopazHealth, convertedPercent[07]);
 
-        _08 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _04Health, convertedPercent[convertedPercent.Length - 1]);
+        runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
         //Default level
 
-        currentBlock = _00;
+        currentBlock = redSand;
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(redSand);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(redSandstoneMix);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(redSandstoneSide);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(redSandstoneCarved);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(hardenedClay);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(stone);
 
-        currentBlocks.Add(_07);
+        currentBlocks.Add(topaz);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(cactus);
 
-        currentBlocks.Add(_08);
+        currentBlocks.Add(runic);
 
 
 

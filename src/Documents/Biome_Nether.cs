@@ -38,23 +38,23 @@ public class Nether : Biome
 
 
 
-        Block _00 = null;
+        Block netherQuartz = null;
 
-        Block _01 = null;
+        Block hellrock = null;
 
-        Block _02 = null;
+        Block hellsand = null;
 
-        Block _03 = null;
+        Block endStone = null;
 
-        Block _04 = null;
+        Block obsidian = null;
 
-        Block _05 = null;
+        Block netherBrick = null;
 
-        Block _06 = null;
+        Block glowStone = null;
 
-        Block _07 = null;
+        Block ruby = null;
 
-        Block _08 = null;
+        Block runic = null;
 
 
 
@@ -62,21 +62,21 @@ public class Nether : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 300f * (float)blockMultiplier;
+        float quartzEndStoneHealth = 300f * (float)blockMultiplier;
 
-        float _01Health = 400f * (float)blockMultiplier;
+        float hellrockHealth = 400f * (float)blockMultiplier;
 
-        float _02Health = 200f * (float)blockMultiplier;
+        float hellsandHealth = 200f * (float)blockMultiplier;
 
-        float _03Health = 2000f * (float)blockMultiplier;
+        float obsidianHealth = 2000f * (float)blockMultiplier;
 
-        float _04Health = 250f * (float)blockMultiplier;
+        float netherBrickHealth = 250f * (float)blockMultiplier;
 
-        float _05Health = 100f * (float)blockMultiplier;
+        float glowStoneHealth = 100f * (float)blockMultiplier;
 
-        float _06Health = 600f * (float)blockMultiplier;
+        float rubyHealth = 600f * (float)blockMultiplier;
 
-        float _07Health = 7200f * (float)blockMultiplier;
+        float runicHealth = 7200f * (float)blockMultiplier;
 
 
 
@@ -90,23 +90,23 @@ public class Nether : Biome
 
 
 
-        float[,] percentHealth = {{_00Health, 11f},
+        float[,] percentHealth = {{quartzEndStoneHealth, 11f},
 
-                 {_01Health, 25f},
+                 {hellrockHealth, 25f},
 
-                 {_02Health, 34.475f},
+                 {hellsandHealth, 34.475f},
 
-                 {_00Health, 0.5f},
+                 {quartzEndStoneHealth, 0.5f},
 
-                 {_03Health, 5f},
+                 {obsidianHealth, 5f},
 
-                 {_04Health, 8f},
+                 {netherBrickHealth, 8f},
 
-                 {_05Health, 15f},
+                 {glowStoneHealth, 15f},
 
-                 {_06Health, 1f},
+                 {rubyHealth, 1f},
 
-                 {_07Health, 0.025f}
+                 {runicHealth, 0.025f}
 
                 };
 
@@ -124,49 +124,49 @@ public class Nether : Biome
 
         //Create Blocks
 
-        _00 = new Block(BlockIndex.NetherQuartz, audioStoneDig, audioStoneBreak, _00Health, convertedPercent[00]);
+        netherQuartz = new Block(BlockIndex.NetherQuartz, audioStoneDig, audioStoneBreak, quartzEndStoneHealth, convertedPercent[00]);
 
-        _01 = new Block(BlockIndex.Hellrock, audioStoneDig, audioStoneBreak, _01Health, convertedPercent[01]);
+        hellrock = new Block(BlockIndex.Hellrock, audioStoneDig, audioStoneBreak, hellrockHealth, convertedPercent[01]);
 
-        _02 = new Block(BlockIndex.Hellsand, audioSandDig, audioSandBreak, _02Health, convertedPercent[02]);
+        hellsand = new Block(BlockIndex.Hellsand, audioSandDig, audioSandBreak, hellsandHealth, convertedPercent[02]);
 
-        _03 = new Block(BlockIndex.EndStone, audioStoneDig, audioStoneBreak, _00Health, convertedPercent[03]);
+        endStone = new Block(BlockIndex.EndStone, audioStoneDig, audioStoneBreak, quartzEndStoneHealth, convertedPercent[03]);
 
-        _04 = new Block(BlockIndex.Obsidian, audioStoneDig, audioStoneBreak, _03Health, convertedPercent[04]);
+        obsidian = new Block(BlockIndex.Obsidian, audioStoneDig, audioStoneBreak, obsidianHealth, convertedPercent[04]);
 
-        _05 = new Block(BlockIndex.NetherBrick, audioStoneDig, audioStoneBreak, _04Health, convertedPercent[05]);
+        netherBrick = new Block(BlockIndex.NetherBrick, audioStoneDig, audioStoneBreak, netherBrickHealth, convertedPercent[05]);
 
-        _06 = new Block(BlockIndex.GlowStone, audioStoneDig, audioGlassBreak, _05Health, convertedPercent[06]);
+        glowStone = new Block(BlockIndex.GlowStone, audioStoneDig, audioGlassBreak, glowStoneHealth, convertedPercent[06]);
 
-        _07 = new Block(BlockIndex.Ruby, audioStoneDig, audioStoneBreak, _06Health, convertedPercent[07]);
+        ruby = new Block(BlockIndex.Ruby, audioStoneDig, audioStoneBreak, rubyHealth, convertedPercent[07]);
 
-        _08 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _07Health, convertedPercent[convertedPercent.Length - 1]);
+        runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
         //Default level
 
-        currentBlock = _01;
+        currentBlock = hellrock;
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(netherQuartz);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(hellrock);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(hellsand);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(endStone);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(obsidian);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(netherBrick);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(glowStone);
 
-        currentBlocks.Add(_07);
+        currentBlocks.Add(ruby);
 
-        currentBlocks.Add(_08);
+        currentBlocks.Add(runic);
 
 
 

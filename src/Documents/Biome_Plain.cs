@@ -50,27 +50,27 @@ public class Plain : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 50f * (float)blockMultiplier;
+        float dirtGrassHealth = 50f * (float)blockMultiplier;
 
-        float _01Health = 120f * (float)blockMultiplier;
+        float woodHealth = 120f * (float)blockMultiplier;
 
-        float _02Health = 100f * (float)blockMultiplier;
+        float pumpkinHealth = 100f * (float)blockMultiplier;
 
-        float _03Health = 60f * (float)blockMultiplier;
+        float clayHealth = 60f * (float)blockMultiplier;
 
-        float _04Health = 1200f * (float)blockMultiplier;
+        float runicHealth = 1200f * (float)blockMultiplier;
 
 
 
-        float[,] percentHealth = {{_00Health, 45f},
+        float[,] percentHealth = {{dirtGrassHealth, 45f},
 
-                 {_01Health, 30f},
+                 {woodHealth, 30f},
 
-                 {_02Health, 1f},
+                 {pumpkinHealth, 1f},
 
-                 {_03Health, 23.99f},
+                 {clayHealth, 23.99f},
 
-                 {_04Health, 0.01f}};
+                 {runicHealth, 0.01f}};
 
 
 
@@ -86,45 +86,45 @@ public class Plain : Biome
 
         //Create Blocks
 
-        Block _00 = new Block(BlockIndex.Dirt, audioDirtDig, audioDirtBreak, _00Health, convertedPercent[0]);
+        Block dirt = new Block(BlockIndex.Dirt, audioDirtDig, audioDirtBreak, dirtGrassHealth, convertedPercent[0]);
 
-        Block _01 = new Block(BlockIndex.Grass, audioDirtDig, audioDirtBreak, _00Health, convertedPercent[1]);
+        Block grass = new Block(BlockIndex.Grass, audioDirtDig, audioDirtBreak, dirtGrassHealth, convertedPercent[1]);
 
-        Block _02 = new Block(BlockIndex.GrassTop, audioGrassDig, audioGrassBreak, _00Health, convertedPercent[2]);
+        Block grassTop = new Block(BlockIndex.GrassTop, audioGrassDig, audioGrassBreak, dirtGrassHealth, convertedPercent[2]);
 
-        Block _03 = new Block(BlockIndex.Wood, audioTreeDig, audioTreeBreak, _01Health, convertedPercent[3]);
+        Block wood = new Block(BlockIndex.Wood, audioTreeDig, audioTreeBreak, woodHealth, convertedPercent[3]);
 
-        Block _04 = new Block(BlockIndex.TreeSpruce, audioTreeDig, audioTreeBreak, _01Health, convertedPercent[4]);
+        Block treeSpruce = new Block(BlockIndex.TreeSpruce, audioTreeDig, audioTreeBreak, woodHealth, convertedPercent[4]);
 
-        Block _05 = new Block(BlockIndex.Pumpkin, audioTreeDig, audioTreeBreak, _02Health, convertedPercent[5]);
+        Block pumpkin = new Block(BlockIndex.Pumpkin, audioTreeDig, audioTreeBreak, pumpkinHealth, convertedPercent[5]);
 
-        Block _06 = new Block(BlockIndex.Clay, audioCactusDig, audioCactusBreak, _03Health, convertedPercent[6]);
+        Block clay = new Block(BlockIndex.Clay, audioCactusDig, audioCactusBreak, clayHealth, convertedPercent[6]);
 
-        Block _07 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _04Health, convertedPercent[convertedPercent.Length - 1]);
+        Block runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
         //Default.
 
-        currentBlock = _00;
+        currentBlock = dirt;
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(dirt);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(grass);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(grassTop);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(wood);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(treeSpruce);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(pumpkin);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(clay);
 
-        currentBlocks.Add(_07);
+        currentBlocks.Add(runic);
 
 
 

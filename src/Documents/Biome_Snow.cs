@@ -38,19 +38,19 @@ public class Snow : Biome
 
 
 
-        Block _00 = null;
+        Block snow = null;
 
-        Block _01 = null;
+        Block dirt = null;
 
-        Block _02 = null;
+        Block snowSide = null;
 
-        Block _03 = null;
+        Block ice = null;
 
-        Block _04 = null;
+        Block birchWood = null;
 
-        Block _05 = null;
+        Block stone = null;
 
-        Block _06 = null;
+        Block runic = null;
 
 
 
@@ -58,15 +58,15 @@ public class Snow : Biome
 
         double blockMultiplier = PrestigeController.GetBlockHealthMultiplier();
 
-        float _00Health = 125f * (float)blockMultiplier;
+        float snowDirtHealth = 125f * (float)blockMultiplier;
 
-        float _01Health = 25f * (float)blockMultiplier;
+        float iceHealth = 25f * (float)blockMultiplier;
 
-        float _02Health = 300f * (float)blockMultiplier;
+        float birchWoodHealth = 300f * (float)blockMultiplier;
 
-        float _03Health = 150f * (float)blockMultiplier;
+        float stoneHealth = 150f * (float)blockMultiplier;
 
-        float _04Health = 3000f * (float)blockMultiplier;
+        float runicHealth = 3000f * (float)blockMultiplier;
 
 
 
@@ -80,17 +80,17 @@ public class Snow : Biome
 
 
 
-        float[,] percentHealth = {{_00Health, 34.98f},
+        float[,] percentHealth = {{snowDirtHealth, 34.98f},
 
-                 {_00Health, 20f},
+                 {snowDirtHealth, 20f},
 
-                 {_01Health, 20f},
+                 {iceHealth, 20f},
 
-                 {_02Health, 15f},
+                 {birchWoodHealth, 15f},
 
-                 {_03Health, 10f},
+                 {stoneHealth, 10f},
 
-                 {_04Health, 0.02f}};
+                 {runicHealth, 0.02f}};
 
 
 
@@ -106,41 +106,41 @@ public class Snow : Biome
 
         //Create Blocks
 
-        _00 = new Block(BlockIndex.Snow, audioSnowDig, audioSnowBreak, _00Health, convertedPercent[00]);
+        snow = new Block(BlockIndex.Snow, audioSnowDig, audioSnowBreak, snowDirtHealth, convertedPercent[00]);
 
-        _01 = new Block(BlockIndex.Dirt, audioDirtDig, audioDirtBreak, _00Health, convertedPercent[01]);
+        dirt = new Block(BlockIndex.Dirt, audioDirtDig, audioDirtBreak, snowDirtHealth, convertedPercent[01]);
 
-        _02 = new Block(BlockIndex.SnowSide, audioDirtDig, audioDirtBreak, _00Health, convertedPercent[02]);
+        snowSide = new Block(BlockIndex.SnowSide, audioDirtDig, audioDirtBreak, snowDirtHealth, convertedPercent[02]);
 
-        _03 = new Block(BlockIndex.Ice, audioGlassDig, audioGlassBreak, _01Health, convertedPercent[03]);
+        ice = new Block(BlockIndex.Ice, audioGlassDig, audioGlassBreak, iceHealth, convertedPercent[03]);
 
-        _04 = new Block(BlockIndex.BirchWood, audioTreeDig, audioTreeBreak, _02Health, convertedPercent[04]);
+        birchWood = new Block(BlockIndex.BirchWood, audioTreeDig, audioTreeBreak, birchWoodHealth, convertedPercent[04]);
 
-        _05 = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, _03Health, convertedPercent[05]);
+        stone = new Block(BlockIndex.Stone, audioStoneDig, audioStoneBreak, stoneHealth, convertedPercent[05]);
 
-        _06 = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, _04Health, convertedPercent[convertedPercent.Length - 1]);
+        runic = new Block(BlockIndex.Runic, audioStoneDig, audioGlassBreak, runicHealth, convertedPercent[convertedPercent.Length - 1]);
 
 
 
         //Default level
 
-        currentBlock = _00;
+        currentBlock = snow;
 
 
 
-        currentBlocks.Add(_00);
+        currentBlocks.Add(snow);
 
-        currentBlocks.Add(_01);
+        currentBlocks.Add(dirt);
 
-        currentBlocks.Add(_02);
+        currentBlocks.Add(snowSide);
 
-        currentBlocks.Add(_03);
+        currentBlocks.Add(ice);
 
-        currentBlocks.Add(_04);
+        currentBlocks.Add(birchWood);
 
-        currentBlocks.Add(_05);
+        currentBlocks.Add(stone);
 
-        currentBlocks.Add(_06);
+        currentBlocks.Add(runic);
 
 
 
