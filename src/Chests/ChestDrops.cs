@@ -314,8 +314,8 @@ public class ChestDrops {
     private BlockIndex GenRareBlock(Int32? forcedBiomeIndex = null) {//optional param, skip biome decision
         Int32 highIndex = forcedBiomeIndex != null ? forcedBiomeIndex.Value : GameData.TopBiomeIndex();
 
-        for (Int32 looser = highIndex; looser >= 0; looser--) {
-            List<BlockIndex> rareBlocksupTo = Inventory.Rare_UpToBiome((Struts.Biomes)looser);
+        for (Int32 biomeIndex = highIndex; biomeIndex >= 0; biomeIndex--) {
+            List<BlockIndex> rareBlocksupTo = Inventory.Rare_UpToBiome((Struts.Biomes)biomeIndex);
             this.RemoveIneligibleBlocks(ref rareBlocksupTo);
             if (rareBlocksupTo.Count > 0) {
                 return rareBlocksupTo[UnityEngine.Random.Range(0, rareBlocksupTo.Count)];
