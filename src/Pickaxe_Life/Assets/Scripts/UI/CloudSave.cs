@@ -324,14 +324,14 @@ public class CloudSave : MonoBehaviour
             FinishCloudOp();
             return;
         }
-        uint maxNumShapesShown = 5;
-        bool allowSearch = false;
-        bool showCreateSaveUI = true;
+        uint maxDisplayedSavedGames = 5;
+        bool showCreateSaveUI = false;
+        bool showDeleteSaveUI = true;
         var savedGameClient = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
         savedGameClient.ShowSelectSavedGameUI("Save game progress",
-            maxNumShapesShown,
-            allowSearch,
+            maxDisplayedSavedGames,
             showCreateSaveUI,
+            showDeleteSaveUI,
             OnSavedGameSelected);
 
         FinishCloudOp();
