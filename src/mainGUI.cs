@@ -520,7 +520,7 @@ public class mainGUI : MonoBehaviour
 			TutorialGUI();
 
         GUI.depth = 6;
-        if (GUI.Button(MiddleThirdLocation, GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(MiddleThirdLocation, GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
         {
             GameData.touchPick();
         }
@@ -531,11 +531,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Inventory", 0);
         drawMenuButtonTextures(0, GUIMultiMenu.Inventory);
 
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_3);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_4);
 
         currentScrollView.DrawWindow();
@@ -546,11 +546,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Pickaxes", 0);
         drawMenuButtonTextures(1, GUIMultiMenu.Inventory);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_3);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_4);
 
         currentScrollView.DrawWindow();
@@ -561,11 +561,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Gear", 0);
         drawMenuButtonTextures(2, GUIMultiMenu.Inventory);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_4);
 
         currentScrollView.DrawWindow();
@@ -576,11 +576,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Abilities", 0);
         drawMenuButtonTextures(3, GUIMultiMenu.Inventory);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.InventoryGUI_3);
 
         AbilityView.DrawWindow();
@@ -591,11 +591,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Buy Gear", 1);
         drawMenuButtonTextures(0, GUIMultiMenu.Store);
 
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_3);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_4);
 
         currentScrollView.DrawWindow();
@@ -606,11 +606,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Buy Pickaxes", 1);
         drawMenuButtonTextures(1, GUIMultiMenu.Store);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_3);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_4);
 
         currentScrollView.DrawWindow();
@@ -621,11 +621,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Buy Chests", 1);
         drawMenuButtonTextures(2, GUIMultiMenu.Store);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[6], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_4);        
 
         ChestStoreView.DrawWindow();
@@ -636,11 +636,11 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Buy Runic", 1);
         drawMenuButtonTextures(3, GUIMultiMenu.Store);
 
-        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[3], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_1);
-        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[4], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_2);
-        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[5], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StoreGUI_3);
 
         RunicStoreView.DrawWindow();
@@ -658,9 +658,9 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Social", 99);
         drawMenuButtonTextures(0, GUIMultiMenu.Settings);
 
-        if (GUI.Button(Menu_Title_buttonContainers[1], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[1], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StatisticsGUI);
-        if (GUI.Button(Menu_Title_buttonContainers[2], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[2], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.SettingsGUI);
 
         SocialMenuView.DrawWindow();
@@ -671,9 +671,9 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Statistics", 99);
         drawMenuButtonTextures(1, GUIMultiMenu.Settings);
 
-        if (GUI.Button(Menu_Title_buttonContainers[0], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[0], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.SocialGUI);
-        if (GUI.Button(Menu_Title_buttonContainers[2], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[2], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.SettingsGUI);
 
         currentScrollView.DrawWindow();
@@ -684,9 +684,9 @@ public class mainGUI : MonoBehaviour
         drawMenuGUIBase("Settings", 99);
         drawMenuButtonTextures(2, GUIMultiMenu.Settings);
 
-        if (GUI.Button(Menu_Title_buttonContainers[0], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[0], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.SocialGUI);
-        if (GUI.Button(Menu_Title_buttonContainers[1], GUIContent.none, GUIStyle.none) && IsGUIinteractable((int)GUI.depth))
+        if (GUI.Button(Menu_Title_buttonContainers[1], GUIContent.none, GUIStyle.none) && IsGUIinteractable(GUI.depth))
             switchToGUI(GUIview.StatisticsGUI);
         if (GUI.Button(Menu_Title_buttonContainers[2], GUIContent.none, GUIStyle.none) && SettingsView != null)
             SettingsView.AmpOverrideClick();
@@ -782,7 +782,7 @@ public class mainGUI : MonoBehaviour
 
         GUI.DrawTexture(RunicQuantityImg, runicIcon);
         GUI.Label(RunicBox, RunicDust.RunicDustUI, RunicStyle);
-        if (IsGUIinteractable((int)GUI.depth) && GUI.Button(RunicBox, GUIContent.none, GUIStyle.none))
+        if (IsGUIinteractable(GUI.depth) && GUI.Button(RunicBox, GUIContent.none, GUIStyle.none))
         {
             switchToGUI(GUIview.StoreGUI_4);
         }

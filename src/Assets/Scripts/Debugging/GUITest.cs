@@ -388,7 +388,7 @@ public class GUITest : MonoBehaviour {
 		double val = (GameData.picksPS * 60 * 60 * 4) * .8;
 		GameObject newPopUpGO = new GameObject("rewardGUI");
 
-		ReturnRewardGUI rewardGUI = (ReturnRewardGUI)newPopUpGO.AddComponent<ReturnRewardGUI>();
+		ReturnRewardGUI rewardGUI = newPopUpGO.AddComponent<ReturnRewardGUI>();
 		rewardGUI.setReward(val);
 	}
 
