@@ -251,10 +251,10 @@ public class AbilityMenuGUIView {
     #region actions
 
     public void ActionSubscribe() {
-        ResourceManager.BlockLevelManager.BlockChange += new System.Action(updateData);
+        ResourceManager.BlockLevelManager.BlockChange += updateData;
     }
     public void ActionUnSubscribe() {
-        ResourceManager.BlockLevelManager.BlockChange -= new System.Action(updateData);
+        ResourceManager.BlockLevelManager.BlockChange -= updateData;
     }
 
 
