@@ -483,52 +483,52 @@ public class GearInventoryScrollView : GUITouchScrollView {
             skippedGroups.Add(GearGroup.BiomeOcean);
         }
 
-        bool skipTreasures = false;
+        bool anyTreasure = false;
         for (int i = 0; i < GameData.chestTreasures.Length; i++) {
             if (GameData.chestTreasures[i]) {
-                skipTreasures = true;
+                anyTreasure = true;
             }
         }
-        if (!skipTreasures) {
+        if (!anyTreasure) {
             skippedGroups.Add(GearGroup.Treasures);
         }
 
-        bool skipSeason = false;
+        bool anySeasonItem = false;
         foreach (GearItem g in GearGroupList[GearGroup.SeasonHarvest]) {
             if (g.unlocked) {
-                skipSeason = true;
+                anySeasonItem = true;
             }
         }
-        if (!skipSeason && GameData.ACTIVE_SEASON != Struts.SpecialEvent.Harvest) {
+        if (!anySeasonItem && GameData.ACTIVE_SEASON != Struts.SpecialEvent.Harvest) {
             skippedGroups.Add(GearGroup.SeasonHarvest);
         }
-        skipSeason = false;
+        anySeasonItem = false;
         foreach (GearItem g in GearGroupList[GearGroup.SeasonWinter]) {
             if (g.unlocked) {
-                skipSeason = true;
+                anySeasonItem = true;
             }
         }
-        if (!skipSeason && GameData.ACTIVE_SEASON != Struts.SpecialEvent.Winter) {
+        if (!anySeasonItem && GameData.ACTIVE_SEASON != Struts.SpecialEvent.Winter) {
             skippedGroups.Add(GearGroup.SeasonWinter);
         }
 
-        bool skipCompan = false;
+        bool anyCompanion = false;
         for (int i = 0; i < GameData.ppsCompanionLevels.Length; i++) {
             if (GameData.ppsCompanionLevels[i] > 0) {
-                skipCompan = true;
+                anyCompanion = true;
             }
         }
-        if (!skipCompan) {
+        if (!anyCompanion) {
             skippedGroups.Add(GearGroup.Companions);
         }
 
-        bool skipSpecial = false;
+        bool anySpecialItem = false;
         foreach (int i in Enum.GetValues(typeof(Struts.SpecialItem))) {
             if (SpecialItems.ItemLevel((Struts.SpecialItem)i) > 0) {
-                skipSpecial = true;
+                anySpecialItem = true;
             }
         }
-        if (!skipSpecial) {
+        if (!anySpecialItem) {
             skippedGroups.Add(GearGroup.Special);
         }
     }
