@@ -142,7 +142,7 @@ public class BiomeGUIView : GUITouchScrollView
 		for (int i = 0; i < biomeNames.Length; i++) {
 
 			//Hack: WINTER EVENT TEXTURE OVERRIDE. 
-			if (i == 2 && GameData.ACTIVE_SEASON == Struts.SpecialEvent.Winter) {
+			if (i == (int)Struts.Biomes.Snow && GameData.ACTIVE_SEASON == Struts.SpecialEvent.Winter) {
 				bImgs [i] = Resources.Load ("Textures/Biome/biome2_xmas") as Texture2D;
 
 			} else {
@@ -282,7 +282,7 @@ public class BiomeGUIView : GUITouchScrollView
 
 					}
 
-					if (i == 1 && ResourceManager.breadcrumbGUI.IsSpecialCrumbEnabled(BreadcrumbGUI.SpecialCrumbs.BiomeDesert))
+					if (i == (int)Struts.Biomes.Desert && ResourceManager.breadcrumbGUI.IsSpecialCrumbEnabled(BreadcrumbGUI.SpecialCrumbs.BiomeDesert))
 					{
 
 						if (rBreadcrumbContainer == null) {

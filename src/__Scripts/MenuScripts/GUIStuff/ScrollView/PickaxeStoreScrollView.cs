@@ -239,7 +239,7 @@ public class PickaxeStoreScrollView : GUITouchScrollView
 
 		numRows = PickaxeStoreItemList.Count - locked + (skipRowEnabled ? 1:0);
 
-		if (skipRowEnabled && numRows == 1 && GameData.biomesUnlocked[7]){
+		if (skipRowEnabled && numRows == 1 && GameData.biomesUnlocked[(int)Struts.Biomes.Ocean]){
 			numRows = 0;
 			skipRowEnabled = false;
 		}
