@@ -272,8 +272,8 @@ public class PickaxeStoreScrollView : GUITouchScrollView
 
 		public void UpdateItem(){
 			skipped = false;
-			bool clayPickReq = PickaxeController.GetPurchaseBlock (pick) == BlockIndex.Runic;
-			bool hasClay = GameData.activeBlockInventory [(int)PickaxeController.GetPurchaseBlock (pick)] > 0;
+			bool runicPurchase = PickaxeController.GetPurchaseBlock (pick) == BlockIndex.Runic;
+			bool hasPurchaseBlock = GameData.activeBlockInventory [(int)PickaxeController.GetPurchaseBlock (pick)] > 0;
 
 			int biomeValue = (int) PickaxeController.GetBiomeAffinity (pick);
 			int subtracted = Math.Max (0, biomeValue - 1);
@@ -281,7 +281,7 @@ public class PickaxeStoreScrollView : GUITouchScrollView
 			isSeasonalSkip = PickaxeController.isSeasonal(pick) && GameData.ACTIVE_SEASON != PickaxeController.GetSeason(pick)
 				&& GameData.activeBlockInventory[(int)PickaxeController.GetPurchaseBlock (pick)] < 1;
 
-			if ((!clayPickReq && !hasClay && !biomeUnlocked) || (isSeasonalSkip || PickaxeController.IsUnlocked(pick))) {
+			if ((!runicPurchase && !hasPurchaseBlock && !biomeUnlocked) || (isSeasonalSkip || PickaxeController.IsUnlocked(pick))) {
 				skipped = true;
 				return;
 			}
