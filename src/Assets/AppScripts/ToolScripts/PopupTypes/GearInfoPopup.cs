@@ -56,12 +56,12 @@ public class GearInfoPopup : PopupView
                     imgLabl = "Level " + blevel.ToString();
                 }
 
-                if (gearInfo.itemIndex == 0)
+                if (gearInfo.itemIndex == (int)Struts.BiomeItem.CarrotOnStick)
                 {
                     activeLayout = layoutConfig.ImgTitleBigSubtitle;
                     ppsLabel = "Collect picks while PickCrafter\nis in the background";
                 }
-                else if (gearInfo.itemIndex == 38)
+                else if (gearInfo.itemIndex == (int)Struts.BiomeItem.AsteroidKey)
                 {
                     ppsLabel = "???";
                 }
