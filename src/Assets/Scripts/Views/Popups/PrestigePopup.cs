@@ -470,8 +470,8 @@ public class PrestigePopup : PopupView {
                 potionClicks++;
                 if (potionClicks >= 15) {
                     potionClicks = 0;
-                    AudioClip animalGrowlClip = Resources.Load("Audio/gui/PotionSeller") as AudioClip;
-                    ResourceManager.AudioManager.audioPlay(animalGrowlClip, 1);
+                    AudioClip potionSellerClip = Resources.Load("Audio/gui/PotionSeller") as AudioClip;
+                    ResourceManager.AudioManager.audioPlay(potionSellerClip, 1);
                 }
             }
             if (!showConfPopup && !showInfoPopup &&
