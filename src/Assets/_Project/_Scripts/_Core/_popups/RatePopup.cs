@@ -130,8 +130,7 @@ public class RatePopup : PopupView {
 	/// Mark tentatively as complete.
 	/// </summary>
 	public static void RateConfirmed() {
-		var internetReachabilityMode = Application.internetReachability;
-		bool networkAvailable = internetReachabilityMode != NetworkReachability.NotReachable;
+		bool networkAvailable = Application.internetReachability != NetworkReachability.NotReachable;
 		if (networkAvailable) {
 			// Step 1: Set to has rated
 			GameData.RateStatus = Struts.RatePopUp.HasRated;
