@@ -329,7 +329,7 @@ public class CreepMob : MobGUI {
 					ResourceManager.ParticleSystemManager.OnCreepExplosion();
 
 					int quantity = UnityEngine.Random.Range(1, 4);
-					GameData.activeBlockInventory[79] += quantity;
+					GameData.activeBlockInventory[(int)BlockIndex.GunPowder] += quantity;
 					RewardBlockDrops(BlockIndex.GunPowder, quantity, c.location.rect);
 					switch(GameData.ACTIVE_SEASON) {
 					case Struts.SpecialEvent.Winter:

@@ -36,8 +36,8 @@ public class glassPickaxe : MonoBehaviour {
         ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.GlassPickaxeBreak);
         Texture2D texture2 = Resources.Load("Model/Pickaxes/Textures/glassBreak_pickaxe_texture") as Texture2D;
         this.GetComponent<Renderer>().material.mainTexture = texture2;
-        GameData.pickaxesUnlocked[20] = false;
-        GameData.pickaxeLevels[20] = 0;
+        GameData.pickaxesUnlocked[(int)Pickaxe.Glass] = false;
+        GameData.pickaxeLevels[(int)Pickaxe.Glass] = 0;
         GameData.glassPicksBroken++;
         Achievements.UnlockSpecial(Achievements.SpecialEvent.GlassPickBreak, 0);
         StartCoroutine(resetPickaxe());
