@@ -102,7 +102,7 @@ public class PickaxeScript : MonoBehaviour
         }
         else
         {
-            GameData.CurrentGravity = 9.8f;
+            GameData.CurrentGravity = GameData.GRAVITY_CONSTANT;
         }
     }
 

@@ -35,7 +35,7 @@ public class ParticleSystemManager : MonoBehaviour {
         } else if (GameData.currentBiome.biomeLocation == Struts.Biomes.Ocean ) {
             GameData.CurrentGravity = 2.45f;
         } else {
-            GameData.CurrentGravity = 9.8f;
+            GameData.CurrentGravity = GameData.GRAVITY_CONSTANT;
         }
 	}
 	
