@@ -430,10 +430,10 @@ public class PickaxeScript : MonoBehaviour
                UpdateRotation(0f, 0f, (float)System.Math.Min(currentRotation.z + skipSpeed, swingSpan));
             }
         } else {
-            if(currentRotation.z + 45 <= skipSpeed) {
-                UpdateRotation(0, 0, -45);
+            if(currentRotation.z + swingSpan <= skipSpeed) {
+                UpdateRotation(0, 0, -swingSpan);
             } else {
-                UpdateRotation(0f, 0f, (float)System.Math.Max(currentRotation.z - skipSpeed, -45));
+                UpdateRotation(0f, 0f, (float)System.Math.Max(currentRotation.z - skipSpeed, -swingSpan));
             }
         }
     }
