@@ -427,13 +427,13 @@ public class PickaxeScript : MonoBehaviour
             if(swingSpan - currentRotation.z <= skipSpeed) {
                 UpdateRotation(0, 0, swingSpan);
             } else {
-               UpdateRotation(0f, 0f, (float)System.Math.Min(currentRotation.z + skipSpeed, swingSpan));
+               UpdateRotation(0f, 0f, System.Math.Min(currentRotation.z + skipSpeed, swingSpan));
             }
         } else {
             if(currentRotation.z + swingSpan <= skipSpeed) {
                 UpdateRotation(0, 0, -swingSpan);
             } else {
-                UpdateRotation(0f, 0f, (float)System.Math.Max(currentRotation.z - skipSpeed, -swingSpan));
+                UpdateRotation(0f, 0f, System.Math.Max(currentRotation.z - skipSpeed, -swingSpan));
             }
         }
     }
