@@ -159,8 +159,8 @@ public class CreepMob : MobGUI {
 			float cHeight = cRatio*cWidth;
 			float cHeightLoc = UnityEngine.Random.Range(Screen.height*(0.16f), Screen.height*(0.55f));
             
-            double damage = ResourceManager.rand.NextDouble();
-            if (damage < 0.5)
+            double side = ResourceManager.rand.NextDouble();
+            if (side < 0.5)
             {
                 creepArray[i] = new Creep(i, new LTRect ( 0-cWidth*(1.02f), cHeightLoc, cWidth, cHeight), new Vector2 (0, cHeightLoc*1.1f), creepImgLeft, creepImgDmgLeft);
             }

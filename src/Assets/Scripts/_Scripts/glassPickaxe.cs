@@ -34,8 +34,8 @@ public class glassPickaxe : MonoBehaviour {
         mainGUI.ToggleGUIState(mainGUI.GUIState.PickaxeAndChest, true);
         glassBreak.Play();
         ResourceManager.AudioManager.Play(ResourceManager.AudioLabel.GlassPickaxeBreak);
-        Texture2D texture2 = Resources.Load("Model/Pickaxes/Textures/glassBreak_pickaxe_texture") as Texture2D;
-        this.GetComponent<Renderer>().material.mainTexture = texture2;
+        Texture2D brokenTexture = Resources.Load("Model/Pickaxes/Textures/glassBreak_pickaxe_texture") as Texture2D;
+        this.GetComponent<Renderer>().material.mainTexture = brokenTexture;
         GameData.pickaxesUnlocked[(int)Pickaxe.Glass] = false;
         GameData.pickaxeLevels[(int)Pickaxe.Glass] = 0;
         GameData.glassPicksBroken++;
