@@ -102,7 +102,7 @@ public class PickaxeScript : MonoBehaviour
         }
         else
         {
-            GameData.CurrentGravity = 9.8f;
+            GameData.CurrentGravity = GameData.GRAVITY_CONSTANT;
         }
     }
 
@@ -427,13 +427,13 @@ public class PickaxeScript : MonoBehaviour
             if(swingSpan - currentRotation.z <= skipSpeed) {
                 UpdateRotation(0, 0, swingSpan);
             } else {
-               UpdateRotation(0f, 0f, (float)System.Math.Min(currentRotation.z + skipSpeed, swingSpan));
+               UpdateRotation(0f, 0f, System.Math.Min(currentRotation.z + skipSpeed, swingSpan));
             }
         } else {
-            if(currentRotation.z + 45 <= skipSpeed) {
-                UpdateRotation(0, 0, -45);
+            if(currentRotation.z + swingSpan <= skipSpeed) {
+                UpdateRotation(0, 0, -swingSpan);
             } else {
-                UpdateRotation(0f, 0f, (float)System.Math.Max(currentRotation.z - skipSpeed, -45));
+                UpdateRotation(0f, 0f, System.Math.Max(currentRotation.z - skipSpeed, -swingSpan));
             }
         }
     }
