@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-// Every pickaxe; the value indexes GameData.pickaxesUnlocked / pickaxeLevels (glassPickaxe.cs reads 20 as Glass).
+// Every pickaxe; the value indexes GameData.pickaxesUnlocked / pickaxeLevels.
 public enum Pickaxe
 {
     Wood = 0,
