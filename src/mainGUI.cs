@@ -1215,19 +1215,19 @@ public class mainGUI : MonoBehaviour
 		RunicBox = new Rect(MenuBkgrndLocation.xMax - MenuBkgrndLocation.width * 0.19f, MenuBkgrndLocation.y, MenuBkgrndLocation.width * 0.16f, MenuBkgrndLocation.height * 0.07f);
 		RunicQuantityImg = new Rect(RunicBox.x - RunicBox.height * 0.8f, RunicBox.y + RunicBox.height*0.04f, RunicBox.height * 0.8f, RunicBox.height * 0.8f);
 		
-        float lottoWidth = Menu_Title_Biome.height * 0.6f;
-        MenuPrestigeBtn = new Rect(Menu_Title_Biome.x + (lottoWidth * 0.25f), Menu_Title_Biome.y + (lottoWidth * 0.22f), lottoWidth, lottoWidth);
+        float prestigeBtnSize = Menu_Title_Biome.height * 0.6f;
+        MenuPrestigeBtn = new Rect(Menu_Title_Biome.x + (prestigeBtnSize * 0.25f), Menu_Title_Biome.y + (prestigeBtnSize * 0.22f), prestigeBtnSize, prestigeBtnSize);
 
         Menu_Title_buttonContainers = new Rect[7];
-		float wID = MenuBkgrndLocation.width * 0.25f;
-		float indent = (MenuBkgrndLocation.width - 3.0f * wID) / 4.0f;
-		Menu_Title_buttonContainers[0] = new Rect(MenuBkgrndLocation.x + indent, Menu_Title.y + (Screen.height * 0.005f), wID, Menu_Title.height + Screen.height * 0.05f);	// Social button container
+		float settingsTabWidth = MenuBkgrndLocation.width * 0.25f;
+		float indent = (MenuBkgrndLocation.width - 3.0f * settingsTabWidth) / 4.0f;
+		Menu_Title_buttonContainers[0] = new Rect(MenuBkgrndLocation.x + indent, Menu_Title.y + (Screen.height * 0.005f), settingsTabWidth, Menu_Title.height + Screen.height * 0.05f);	// Social button container
 		Menu_Title_buttonContainers[1] = new Rect(Menu_Title_buttonContainers[0].xMax + indent, Menu_Title_buttonContainers[0].y, Menu_Title_buttonContainers[0].width, Menu_Title_buttonContainers[0].height);	// Statistics button container
 		Menu_Title_buttonContainers[2] = new Rect(Menu_Title_buttonContainers[1].xMax + indent, Menu_Title_buttonContainers[0].y, Menu_Title_buttonContainers[0].width, Menu_Title_buttonContainers[0].height);	// Settings button container
 
-		float wIN2 = MenuBkgrndLocation.width * 0.18f;
-		float indent2 = (MenuBkgrndLocation.width - 4.0f * wIN2) / 5.0f;
-		Menu_Title_buttonContainers[3] = new Rect(MenuBkgrndLocation.x + indent2, Menu_Title.y + (Screen.height * 0.005f), wIN2, Menu_Title.height + Screen.height * 0.05f);	// Buy Gear container
+		float storeTabWidth = MenuBkgrndLocation.width * 0.18f;
+		float indent2 = (MenuBkgrndLocation.width - 4.0f * storeTabWidth) / 5.0f;
+		Menu_Title_buttonContainers[3] = new Rect(MenuBkgrndLocation.x + indent2, Menu_Title.y + (Screen.height * 0.005f), storeTabWidth, Menu_Title.height + Screen.height * 0.05f);	// Buy Gear container
 		Menu_Title_buttonContainers[4] = new Rect(Menu_Title_buttonContainers[3].xMax + indent2, Menu_Title_buttonContainers[0].y, Menu_Title_buttonContainers[3].width, Menu_Title_buttonContainers[0].height);	// Buy Pickaxe container
 		Menu_Title_buttonContainers[5] = new Rect(Menu_Title_buttonContainers[4].xMax + indent2, Menu_Title_buttonContainers[0].y, Menu_Title_buttonContainers[3].width, Menu_Title_buttonContainers[0].height);	// Buy Chest container
 		Menu_Title_buttonContainers[6] = new Rect(Menu_Title_buttonContainers[5].xMax + indent2, RunicBox.yMax, Menu_Title_buttonContainers[3].width, Menu_Title_buttonContainers[5].yMax - RunicBox.yMax);
